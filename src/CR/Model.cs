@@ -821,9 +821,8 @@ namespace CR {
                 iBevelDelta = -1;
             }
 
-            // Stops one step short: with desiredBevel 3, passes use bevel 1 and 2 only, and
-            // desiredBevel 1 or -1 does no pass.
-            while (desiredBevel != 0  &&  iBevel != desiredBevel) {
+            // Passes run up to desiredBevel: with desiredBevel 3, they use bevel 1, 2 and 3.
+            while (desiredBevel != 0  &&  iBevel != desiredBevel + iBevelDelta) {
                 int iC, iPrev, iNext;
 
                 for (iC = iPtB; iC <= iPtE; iC++) {

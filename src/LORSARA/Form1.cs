@@ -212,7 +212,7 @@ namespace LORSARA
 
         clsINI IniFile()
 		{
-			return new clsINI(Application.StartupPath + "\\EngineConfig.ini");
+			return new clsINI(Application.StartupPath + "/EngineConfig.ini");
 		}
 
 

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing.Printing;
-using Splitter;
-using Photoshop;
 using Procs;
 using System.Drawing.Imaging;
 using LORSARA;
@@ -168,7 +166,7 @@ namespace LORSARA
             string sPhotoFolder = Path.GetDirectoryName(sPhotoFN);
             // There is one Parameters.ini per folder, shared by every photo in it, and the
             // Filename key picks which photo it belongs to.
-            sParameterFileName = sPhotoFolder + "\\Parameters.ini";
+            sParameterFileName = sPhotoFolder + "/Parameters.ini";
 
             string sPhotoFileName = Path.GetFileName(sPhotoFN);
 
@@ -178,7 +176,7 @@ namespace LORSARA
             {
                 // A template name from the settings file is taken as relative to the photo's
                 // folder.
-                sTemplateFileName = sPhotoFolder + "\\" + sTemplateFileName;
+                sTemplateFileName = sPhotoFolder + "/" + sTemplateFileName;
             }
 
             m_PhotoPop.sTemplateFileName = sTemplateFileName;
@@ -566,13 +564,12 @@ namespace LORSARA
         public static bool MoveToProcessedFolder(string sFullFileName, bool bReverse)
         {
             string sProcessedFolder = "Processed";
-            // The hh specifier gives a 12-hour clock with no AM/PM, so 09:00 and 21:00 give the
-            // same folder name. Moves made within the same second share one folder.
-            string sFormat = "yyyy.MM.dd-hh.mm.ss";
+            // A 24-hour clock; moves made within the same second share one folder.
+            string sFormat = "yyyy.MM.dd-HH.mm.ss";
 
             string sDateTime = System.DateTime.Now.ToString(sFormat);
 
-            sProcessedFolder = sProcessedFolder + "\\" + sDateTime;
+            sProcessedFolder = sProcessedFolder + "/" + sDateTime;
 
             if (sTemplateFileName != "")
             {

@@ -4,6 +4,8 @@ using System.Xml;
 using System.Windows.Forms;
 
 namespace PhotoPop {
+    public enum BgMode { SameIm, OtherIm, Colored, Transparent }
+
     public class AppConfig {
         /// <summary>
         /// Defaults used when the settings file cannot be loaded or a reset is requested; they also
@@ -34,7 +36,7 @@ namespace PhotoPop {
             "<OUTPUT "              +
                 "FileFormat='PNG' "    +
                 "NbViews='25' "        +
-                "UnlimitedSweetSpot='false'" +
+                "UnlimitedSweetSpot='false' " +
                 "AviExport='false' "   +
                 "SameSize='false' "    +
                 "Size='1024' "   +
@@ -43,7 +45,7 @@ namespace PhotoPop {
 
             "<BACKDROP "      +
                 "Mode='3' "                          +
-                "File='.\\Pictures\\Def_Backdrop.jpg' " +
+                "File='./Pictures/Def_Backdrop.jpg' " +
                 "ColorR='128' "                       +
                 "ColorG='80' "                        +
                 "ColorB='80' "                        +

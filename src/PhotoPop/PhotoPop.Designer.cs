@@ -240,6 +240,7 @@ namespace PhotoPop
             // 
             // timer1
             // 
+            this.timer1.Enabled = true;
             this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
             // 
             // PhotoPop

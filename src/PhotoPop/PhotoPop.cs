@@ -9,9 +9,17 @@ using System.Threading;
 
 namespace PhotoPop
 {
+    public struct MapPix
+    {
+        public int iPatch;
+        public int z;
+        public int into;
+        public bool bFore;
+    }
+
     public partial class PhotoPop : Form
         {
-        private const string FILE_DIR = ".\\Pictures";
+        private const string FILE_DIR = "./Pictures";
 
         private AppConfig Conf = new AppConfig();
 
@@ -153,8 +161,8 @@ namespace PhotoPop
                 Conf.Backdrop_File = sTemplateFileName;
             }
 
-            DefaultPhotoFile = FILE_DIR + "\\Def_Photo.jpg";
-            DefaultSegmentedFile = FILE_DIR + "\\Def_Segmented.png";
+            DefaultPhotoFile = FILE_DIR + "/Def_Photo.jpg";
+            DefaultSegmentedFile = FILE_DIR + "/Def_Segmented.png";
 
             dxCtrl.InitializeDXDevice();
             dxCtrl.m_bDragEnabled = true;
@@ -1485,7 +1493,7 @@ namespace PhotoPop
 
             dxCtrl.Size = sizeScreen0;
             dxCtrl.SetPicture_im(0, SegmentedWmIm);
-            timer1.Enabled = false;
+            timer1.Enabled = true;
         }
 
         private void CheckCommands(ref string sInterlace, ref string sGifCreate, ref string s3DTVCreate)
@@ -1581,7 +1589,7 @@ namespace PhotoPop
                 string sFn = NumberedPictureFileName(i);
                 iRename++;
 
-                string sFnNew = sDir3DTV + "\\" + iRename.ToString() + ".jpg";
+                string sFnNew = sDir3DTV + "/" + iRename.ToString() + ".jpg";
 
                 System.IO.File.Copy(sFn, sFnNew, true);
             }
@@ -1591,7 +1599,7 @@ namespace PhotoPop
         {
             sDirGif = VerifyOrCreateDirectory(sDirGif, "");
             string sGifFile1 = System.IO.Path.GetFileNameWithoutExtension(sPhotoFile);
-            string sGifFile = sDirGif + "\\" + sGifFile1 + ".gif";
+            string sGifFile = sDirGif + "/" + sGifFile1 + ".gif";
 
             int uRepeat = 0;
             bool bDescending = iFrom > iTo;
@@ -1648,7 +1656,7 @@ namespace PhotoPop
 
             sDir3DPrint = VerifyOrCreateDirectory(sDir3DPrint, "");
             string sJpgFile1 = Path.GetFileNameWithoutExtension(sPhotoFile);
-            string sJpgFile = sDir3DPrint + "\\" + sJpgFile1 + ".jpeg";
+            string sJpgFile = sDir3DPrint + "/" + sJpgFile1 + ".jpeg";
 
             bm.Save(sJpgFile, ImageFormat.Jpeg);
 
@@ -2185,6 +2193,62 @@ namespace PhotoPop
         }
 
 
+        /// <summary>
+        /// Rows are lenticules: strip after strip, the rows come from view 1 to n and again from
+        /// 1, each row copied from the same row of its view.
+        /// </summary>
+        public static unsafe Bitmap InterlaceImage(ref Bitmap[] bmImages, int iWidth, int iHeight,
+            decimal dLPI, decimal dLenInInches, int iLenInPixel)
+        {
+            int iImageCnt = bmImages.Count();
+            int iRemainder = 0;
+            decimal dLines = 0;
+            int iPixelPerLine = 0;
+
+            PixelPerImageLine(dLPI, dLenInInches, iLenInPixel, iImageCnt, ref iRemainder, ref dLines, ref iPixelPerLine);
+            int iLineWidthPixel = PixelPerImageLineFix(dLines, ref iPixelPerLine, ref iRemainder, ref bmImages, ref iHeight, ref iWidth);
+
+            Bitmap bm = new Bitmap(iWidth, iHeight, PixelFormat.Format32bppArgb);
+            Rectangle rect = new Rectangle(0, 0, iWidth, iHeight);
+            BitmapData bmpData = bm.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            BitmapData[] viewData = new BitmapData[iImageCnt];
+            for (int i = 0; i < iImageCnt; i++)
+            {
+                viewData[i] = bmImages[i].LockBits(new Rectangle(0, 0, bmImages[i].Width, bmImages[i].Height),
+                    ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            }
+
+            int iView = 0;
+            int iPixelCount = 0;
+            int iAdd = 0;
+            for (int iLine = 0; iLine < iHeight; iLine++)
+            {
+                if (iLine > 0 && IsChangeImage(iPixelCount + 1, iLineWidthPixel + iAdd, iAdd == 0, ref iRemainder, ref iAdd))
+                {
+                    iView = (iView + 1) % iImageCnt;
+                    iPixelCount = 0;
+                    iAdd = 0;
+                }
+                iPixelCount++;
+
+                BitmapData src = viewData[iView];
+                if (iLine < src.Height)
+                {
+                    int iBytes = Math.Min(iWidth, src.Width) * 4;
+                    Buffer.MemoryCopy((byte*)src.Scan0 + iLine * src.Stride,
+                        (byte*)bmpData.Scan0 + iLine * bmpData.Stride, iBytes, iBytes);
+                }
+            }
+
+            for (int i = 0; i < iImageCnt; i++)
+            {
+                bmImages[i].UnlockBits(viewData[i]);
+            }
+            bm.UnlockBits(bmpData);
+
+            return bm;
+        }
+
         private static Bitmap ImageResize(Bitmap bm, int w, int h)
         {
             return ImageNew(bm, 0, 0, w, h, false);
@@ -2271,7 +2335,7 @@ namespace PhotoPop
         {
             string fileName = m_OutputDir;
 
-            fileName += "\\view";
+            fileName += "/view";
             fileName += string.Format("{0:000}", k);
             fileName += ".";
             fileName += Conf.Output_FileFormat;
@@ -2289,7 +2353,7 @@ namespace PhotoPop
             if (dirName == "") 
             {
                 dirName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
-                dirName += "\\2D-3D";
+                dirName += "/2D-3D";
             }
 
             if (System.IO.Directory.Exists(dirName) == false)
@@ -2307,7 +2371,7 @@ namespace PhotoPop
                 }
             }
 
-           dirName = dirName +"\\"+ jobName;
+           dirName = dirName +"/"+ jobName;
            if (System.IO.Directory.Exists(dirName) == false)
            {
                System.IO.DirectoryInfo di2 = System.IO.Directory.CreateDirectory(dirName);
@@ -2342,7 +2406,7 @@ namespace PhotoPop
             {
                 MessageBox.Show("Could not load image from " + fileName, "2D-3Dphoto", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 m_e = exc;
-                im1a = Image.FromFile(FILE_DIR+"\\Def_Backdrop.jpg");
+                im1a = Image.FromFile(FILE_DIR+"/Def_Backdrop.jpg");
             }
 
             Bitmap imBmp = new Bitmap(im1a.Width, im1a.Height, PixelFormat.Format32bppPArgb);
@@ -2448,7 +2512,7 @@ namespace PhotoPop
 
         public void SaveToAvi(int iFrom, int iTo)
         {
-            string sAviFile = m_OutputDir + "\\views.AVI";
+            string sAviFile = m_OutputDir + "/views.AVI";
 
             AviWriter aw = new AviWriter();
             Bitmap bm = aw.Open(sAviFile, 10, W_, H_);

@@ -8,6 +8,19 @@ using Microsoft.DirectX;
 
 namespace PhotoPop
 {
+    struct ViewerConf_s
+    {
+        public float lens;
+        public float distance;
+        public float leftRot;
+        public float upRot;
+        public float leftShift;
+        public float upShift;
+        public bool bCameraChanged;
+        public bool bPointOfViewChanged;
+        public Color backgroundColor;
+    }
+
     /// <summary>
     /// Maya-like object viewer.
     /// </summary>

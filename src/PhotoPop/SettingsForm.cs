@@ -6,6 +6,9 @@ using System.IO;
 
 namespace PhotoPop
 {
+	public delegate void SettingsChangedDelegate_t(AppConfig newConf);
+	public delegate void SettingsFormClosedDelegate_t();
+
 	/// <summary>
 	/// Summary description for SettingsForm.
 	/// </summary>
@@ -103,11 +106,11 @@ namespace PhotoPop
             
 			// set labels
 			ctrlAboutText.Text = aboutStr;
-			// A path whose second character is ':' is taken as absolute; anything else is prefixed
-			// with the start directory. The index throws if the stored file name is shorter than
-			// two characters.
-			if (tmpFile[1] != ':')
-				tmpFile = startDirectory +"\\"+tmpFile;
+			// A path whose second character is ':', or that starts with '/', is taken as absolute;
+			// anything else is prefixed with the start directory. The index throws if the stored
+			// file name is shorter than two characters.
+			if (tmpFile[1] != ':' && tmpFile[0] != '/')
+				tmpFile = startDirectory +"/"+tmpFile;
 			DisplayParameters();
 			
 		}
@@ -163,7 +166,7 @@ namespace PhotoPop
 			// saved on Apply.
 			if (folder == "") {
 				folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-				folder += "\\2D-3D";
+				folder += "/2D-3D";
 			}
 			ctrlOutputFolder.Text = folder;			
 		}
@@ -355,7 +358,7 @@ namespace PhotoPop
             if (!Directory.Exists(folder))
             {
                 folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-                folder += "\\2D-3D";
+                folder += "/2D-3D";
             }
             
 			FolderBrowserDialog dlg = new FolderBrowserDialog();
