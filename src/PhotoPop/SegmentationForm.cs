@@ -95,6 +95,8 @@ namespace PhotoPop
 				else
 					g.DrawEllipse(p, x - s / 2, y - s / 2, s - 1, s - 1);
 			}
+			// These Graphics outlive the call; under Mono their drawing shows only once flushed.
+			g.Flush();
 		}
 
 		private void editPanel_MouseDown(object sender, MouseEventArgs e)
