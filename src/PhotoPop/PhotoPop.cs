@@ -2391,9 +2391,10 @@ namespace PhotoPop
         }
 
         /// <summary>
-        /// The image is redrawn into a new 32bpp premultiplied bitmap, so the source file is
-        /// released and later LockBits calls see four bytes per pixel. If loading fails, the
-        /// bundled default backdrop is used instead.
+        /// The image is redrawn into a new 32bpp ARGB bitmap, so the source file is released and
+        /// later LockBits calls see four bytes per pixel (Mono's GDI+ corrupts memory when it
+        /// rotates a premultiplied one). If loading fails, the bundled default backdrop is used
+        /// instead.
         /// </summary>
         public Image ImageFromFileNoLock(string fileName)
         {
@@ -2409,7 +2410,7 @@ namespace PhotoPop
                 im1a = Image.FromFile(FILE_DIR+"/Def_Backdrop.jpg");
             }
 
-            Bitmap imBmp = new Bitmap(im1a.Width, im1a.Height, PixelFormat.Format32bppPArgb);
+            Bitmap imBmp = new Bitmap(im1a.Width, im1a.Height, PixelFormat.Format32bppArgb);
             Image im2 = imBmp;
 
             Graphics formGraph2 = Graphics.FromImage(imBmp);
