@@ -1,0 +1,182 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PhotoPop;
+using Xunit;
+
+namespace LORSARA.Tests
+{
+    public class PhotoPopTests
+    {
+        static PhotoPop.PhotoPop Open(string photo)
+        {
+            Work.NoRenderer();
+            PhotoPop.PhotoPop window = new PhotoPop.PhotoPop();
+            window.sPhotoFile = photo;
+            window.Show();
+            return window;
+        }
+
+        static void Mouse(RendererControl view, string handler, MouseButtons button, int x)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(view, new object[] { new MouseEventArgs(button, 1, x, 100, 0) });
+        }
+
+        [Fact]
+        public void DraggingTurnsTheViewAndRightClickResetsIt()
+        {
+            Work.Folder();
+            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            {
+                RendererControl view = Work.Find<RendererControl>(window, "dxCtrl");
+                view.Refresh();
+                Image front = view.GetBitmap();
+
+                Mouse(view, "OnMouseDown", MouseButtons.Left, 100);
+                Mouse(view, "OnMouseMove", MouseButtons.Left, 200);
+                Mouse(view, "OnMouseUp", MouseButtons.Left, 200);
+                view.Refresh();
+                Assert.False(Work.Same(front, view.GetBitmap()));
+
+                Mouse(view, "OnMouseDown", MouseButtons.Right, 200);
+                view.Refresh();
+                Assert.True(Work.Same(front, view.GetBitmap()));
+            }
+        }
+
+        [Fact]
+        public void LoadingAnotherPhotoShowsItAndRebuildsTheView()
+        {
+            Work.Folder();
+            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            {
+                RendererControl view = Work.Find<RendererControl>(window, "dxCtrl");
+                Image before = view.GetBitmap();
+                window.LoadImage(Work.Photo("tall.png", 60, 90));
+                Assert.Equal(new Size(60, 90), Work.Find<PictureBox>(window, "pictureBoxPhoto").Image.Size);
+                Assert.False(Work.Same(before, view.GetBitmap()));
+            }
+        }
+
+        [Fact]
+        public void SegmentationKeepsTheMarkedObjectAndClearsTheGround()
+        {
+            Work.Folder();
+            Image photo = Image.FromFile(Work.Photo("photo.png"));
+            using (SegmentationForm form = new SegmentationForm())
+            {
+                form.SetImage(photo);
+                // The form's mask: alpha 120 unknown, 0 a foreground stroke, 180 a background stroke.
+                Bitmap mask = new Bitmap(80, 60, PixelFormat.Format32bppArgb);
+                using (Graphics g = Graphics.FromImage(mask))
+                {
+                    g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                    g.Clear(Color.FromArgb(120, Color.BurlyWood));
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(0, Color.LightGray)), 38, 25, 4, 10);
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(180, Color.LightGray)), 2, 2, 20, 4);
+                }
+                Image fore = null, back = null;
+                Assert.True(form.SegmentImage(photo, mask, ref fore, ref back));
+
+                Assert.Equal(255, ((Bitmap)fore).GetPixel(25, 20).A);   // the object, away from the stroke
+                Assert.Equal(0, ((Bitmap)fore).GetPixel(70, 50).A);     // the ground, away from the stroke
+                Assert.Equal(255, ((Bitmap)back).GetPixel(70, 50).A);
+            }
+        }
+
+        [Fact]
+        public void SettingsApplyRebuildsTheViewAndSettingsOpenAgainAfterClosing()
+        {
+            Work.Folder();
+            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            {
+                Work.Find<Button>(window, "buttonSettings").PerformClick();
+                SettingsForm settings = Application.OpenForms.OfType<SettingsForm>().Single();
+                Work.Find<RadioButton>(settings, "rbColor").Checked = true;
+                Work.Find<Button>(settings, "buttonApply").PerformClick();
+
+                Assert.Equal(Color.FromArgb(128, 80, 80).ToArgb(), Work.Find<PictureBox>(window, "box2").BackColor.ToArgb());
+
+                settings.Close();
+                Work.Find<Button>(window, "buttonSettings").PerformClick();
+                SettingsForm again = Application.OpenForms.OfType<SettingsForm>().Single();
+                Assert.NotSame(settings, again);
+                again.Close();
+            }
+        }
+
+        [Fact]
+        public void SettingsKeepAnAbsoluteBackdropPath()
+        {
+            AppConfig conf = new AppConfig();
+            conf.Load(true);
+            conf.Backdrop_File = "/srv/backdrops/sea.jpg";
+            AppConfig applied = null;
+            using (SettingsForm settings = new SettingsForm(conf, ""))
+            {
+                settings.m_SettingsChangedDelegate = c => applied = c;
+                settings.Show();
+                Work.Find<Button>(settings, "buttonApply").PerformClick();
+            }
+            Assert.Equal("/srv/backdrops/sea.jpg", applied.Backdrop_File);
+        }
+
+        [Fact]
+        public void Export3DWritesTheViewsFromAngleToAngleAndAnimationGoesOn()
+        {
+            string dir = Work.Folder();
+            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            {
+                Work.Find<Button>(window, "buttonExport3D").PerformClick();
+
+                string[] views = Directory.GetFiles(Path.Combine(dir, "out", "photo")).OrderBy(f => f).ToArray();
+                Assert.Equal(new[] { "view001.PNG", "view002.PNG", "view003.PNG" }, views.Select(Path.GetFileName));
+                Assert.False(Work.Same(Image.FromFile(views[0]), Image.FromFile(views[2])));
+
+                // Animate swings the view while it is checked, after the export as well.
+                RendererControl view = Work.Find<RendererControl>(window, "dxCtrl");
+                Work.Find<CheckBox>(window, "AnimateCtrl").Checked = true;
+                Image first = view.GetBitmap();
+                Work.Until(() => !Work.Same(first, view.GetBitmap()), 10);
+            }
+        }
+
+        [Fact]
+        public void Export3DWithAviExportWritesOneFramePerView()
+        {
+            string dir = Work.Folder(avi: true);
+            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            {
+                Work.Find<Button>(window, "buttonExport3D").PerformClick();
+            }
+
+            byte[] avi = File.ReadAllBytes(Path.Combine(dir, "out", "photo", "views.AVI"));
+            Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(avi, 0, 4));
+            Assert.Equal(avi.Length - 8, BitConverter.ToInt32(avi, 4));
+            Assert.Equal(3, BitConverter.ToInt32(avi, 48));                 // avih: total frames
+            Assert.Equal(80, BitConverter.ToInt32(avi, 64));                // width
+            Assert.Equal(60, BitConverter.ToInt32(avi, 68));                // height
+            Assert.False(File.Exists(Path.Combine(dir, "Gif", "photo.gif")));
+        }
+
+        [Fact]
+        public void InterlacedStripsAlternateBetweenTheViews()
+        {
+            Bitmap[] views = { new Bitmap(100, 200), new Bitmap(100, 200) };
+            using (Graphics g = Graphics.FromImage(views[0])) g.Clear(Color.Red);
+            using (Graphics g = Graphics.FromImage(views[1])) g.Clear(Color.Blue);
+
+            // 4R landscape, rotated: 64.4 lpi over 5.94 inches of 3598 pixels, 2 views of 4 rows.
+            Bitmap print = PhotoPop.PhotoPop.InterlaceImage(ref views, 2392, 3598, 64.4m, 5.94m, 3598);
+
+            Assert.Equal(new Size(2034, 3060), print.Size);
+            string rows = string.Concat(Enumerable.Range(16, 12).Select(y => print.GetPixel(500, y).R == 255 ? "r" : "b"));
+            Assert.Equal("rrrrbbbbrrrr", rows);
+        }
+    }
+}
