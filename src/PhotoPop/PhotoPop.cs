@@ -1333,6 +1333,7 @@ namespace PhotoPop
             // The settings form's config is cloned, so later edits in the form do not change this
             // copy until the next callback.
             Conf = newConf.Clone();
+            Conf.Save();
 
             Calculate_3D();
             Display_3D(true);
@@ -2523,15 +2524,15 @@ namespace PhotoPop
                 string s = NumberedPictureFileName(i);
 
                 Image im = ImageFromFileNoLock(s);
-                // Frames are flipped vertically before being drawn into the AVI buffer, since that
-                // buffer is filled bottom-up.
-                im.RotateFlip(RotateFlipType.Rotate180FlipX);
 
                 Graphics formGraph = Graphics.FromImage(bm);
 
                 formGraph.DrawImage(im, 0, 0, W_, H_);
 
                 formGraph.Dispose();
+                // The AVI buffer is flipped vertically once the frame is drawn into it, since that
+                // buffer is stored bottom-up.
+                bm.RotateFlip(RotateFlipType.Rotate180FlipX);
 
                 aw.AddFrame();
             }

@@ -101,6 +101,9 @@ namespace LORSARA.Tests
                 Work.Find<Button>(settings, "buttonApply").PerformClick();
 
                 Assert.Equal(Color.FromArgb(128, 80, 80).ToArgb(), Work.Find<PictureBox>(window, "box2").BackColor.ToArgb());
+                AppConfig saved = new AppConfig();
+                saved.Load(false);
+                Assert.Equal(BgMode.Colored, saved.Backdrop_Mode);
 
                 settings.Close();
                 Work.Find<Button>(window, "buttonSettings").PerformClick();
@@ -150,7 +153,14 @@ namespace LORSARA.Tests
         public void Export3DWithAviExportWritesOneFramePerView()
         {
             string dir = Work.Folder(avi: true);
-            using (PhotoPop.PhotoPop window = Open(Work.Photo("photo.png")))
+            using (Bitmap photo = new Bitmap(80, 60))
+            using (Graphics g = Graphics.FromImage(photo))
+            {
+                g.Clear(Color.Navy);
+                g.FillRectangle(Brushes.Yellow, 0, 0, 80, 30);
+                photo.Save("photo.png", ImageFormat.Png);
+            }
+            using (PhotoPop.PhotoPop window = Open("photo.png"))
             {
                 Work.Find<Button>(window, "buttonExport3D").PerformClick();
             }
@@ -162,6 +172,14 @@ namespace LORSARA.Tests
             Assert.Equal(80, BitConverter.ToInt32(avi, 64));                // width
             Assert.Equal(60, BitConverter.ToInt32(avi, 68));                // height
             Assert.False(File.Exists(Path.Combine(dir, "Gif", "photo.gif")));
+            // The DIB is stored bottom-up: the first frame's last stored row is view001's top row.
+            int last = System.Text.Encoding.ASCII.GetString(avi).IndexOf("00db") + 8 + 59 * 80 * 3;
+            Bitmap view = (Bitmap)Image.FromFile(Path.Combine(dir, "out", "photo", "view001.PNG"));
+            for (int x = 0; x < 80; x++)
+            {
+                Color top = view.GetPixel(x * 82 / 80, 0);
+                Assert.True(Math.Abs(top.R - avi[last + 3 * x + 2]) + Math.Abs(top.G - avi[last + 3 * x + 1]) + Math.Abs(top.B - avi[last + 3 * x]) < 60, "column " + x);
+            }
         }
 
         [Fact]
