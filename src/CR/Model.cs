@@ -159,13 +159,16 @@ namespace CR {
         }
 
         /// <summary>
-        /// The new point goes after iPnt and takes its contour, but NbPointsInContour is not
-        /// incremented here even when that contour is 0.
+        /// The new point goes after iPnt and takes its contour; a contour-0 point also counts in
+        /// NbPointsInContour.
         /// </summary>
         public int InsertPoint(double x, double y, double z, int iPnt) {
             if (iPnt >= 0 && iPnt < listPnt.Count) {
                 Pxyz p = new Pxyz(x, y, z, listPnt[iPnt].iSet); 
                 listPnt.Insert(iPnt+1, p);
+                if (p.iSet == 0) {
+                    NbPointsInContour++;
+                }
             }
             return listPnt.Count;
         }
@@ -330,7 +333,8 @@ namespace CR {
 
         /// <summary>
         /// Ray-parity test from the segment midpoint P to the contour's average point Q: an odd
-        /// number of contour edges crossed means P and Q lie on opposite sides of the boundary.
+        /// number of contour edges crossed means P and Q lie on opposite sides of the boundary,
+        /// and Q itself may lie outside a concave contour.
         /// </summary>
         private bool  SegmentLiesOutsideOfContour(int iA, int iB) {
             int iCount = 0;
@@ -352,7 +356,7 @@ namespace CR {
             P.y = (A.y+ B.y)/2;
             P.z = 0;   P.iSet = -1;
             // 2--- create a point in the middle of the contour
-            Q.x = Q.y = Q.z = -1;
+            Q.x = Q.y = Q.z = 0;
             int id;
             for (id = 0; id < NbPointsInContour; id++) {
                 Q.x = Q.x + listPnt[id].x;
@@ -364,7 +368,9 @@ namespace CR {
 
             Q.z = 0;   Q.iSet = -1;
 
-            // 3 for each line in the contour, perform check
+            // 3 for each line in the contour, perform check; a horizontal ray from Q also tells
+            // whether Q itself is inside
+            bool bQInside = false;
             int id0;
             for (id0 = 0; id0 < NbPointsInContour; id0++) {
                 C = listPnt[id0];
@@ -376,9 +382,12 @@ namespace CR {
                 if (SegmentsIntersect(P, Q, C, D)) {
                     iCount++;
                 }
+                if ((C.y > Q.y) != (D.y > Q.y)  &&  Q.x < C.x + (D.x - C.x)*(Q.y - C.y)/(D.y - C.y)) {
+                    bQInside = !bQInside;
+                }
             }
 
-            return iCount%2 == 1;
+            return (iCount%2 == 1) == bQInside;
         }
 
         /// <summary>
@@ -937,6 +946,9 @@ namespace CR {
                 listPnt.Insert(icp, p);
             }
             int iInc = 2*(iLast-iFirst+1);
+            if (iContour == 0) {
+                NbPointsInContour += iInc/2;
+            }
             // After doubling, the contour spans 2*n points starting at iFirst, e.g. 4 points
             // become indices iFirst..iFirst+7.
             iLast = iFirst + iInc - 1;

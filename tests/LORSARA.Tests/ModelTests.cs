@@ -17,6 +17,12 @@ namespace LORSARA.Tests
             return model;
         }
 
+        static double Area(Model model)
+        {
+            return model.listTri.Sum(t => Math.Abs((model.listPnt[t.iB].x - model.listPnt[t.iA].x) * (model.listPnt[t.iC].y - model.listPnt[t.iA].y)
+                - (model.listPnt[t.iC].x - model.listPnt[t.iA].x) * (model.listPnt[t.iB].y - model.listPnt[t.iA].y)) / 2);
+        }
+
         [Fact]
         public void BuildTriangulatesInsideTheContourAndRefusesCrossedEdges()
         {
@@ -31,6 +37,25 @@ namespace LORSARA.Tests
             int a, b, c, d;
             Assert.Equal(1, bowTie.NbCrissCross(out a, out b, out c, out d));
             Assert.False(bowTie.Build());
+
+            // A U whose average point lies in its hollow: the triangles fill the U, not the hollow.
+            Model u = Contour(0, 0, 30, 0, 30, 30, 28, 30, 28, 2, 2, 2, 2, 30, 0, 30);
+            Assert.True(u.Build());
+            Assert.Equal(172, Area(u), 6);
+        }
+
+        [Fact]
+        public void PointsInsertedOrSoftenedIntoContourZeroJoinItsBoundary()
+        {
+            Model square = Contour(0, 0, 10, 0, 10, 10, 0, 10);
+            square.InsertPoint(-3, 5, 0, 3);
+            Assert.True(square.Build());
+            Assert.Equal(115, Area(square), 6);
+
+            Model soft = Contour(0, 0, 10, 0, 10, 10, 0, 10);
+            soft.SoftenCorners(0, 2);
+            Assert.True(soft.Build());
+            Assert.Equal(92, Area(soft), 6);
         }
 
         [Fact]
