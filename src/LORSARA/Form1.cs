@@ -218,7 +218,9 @@ namespace LORSARA
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)                       
 		{
-            exit_Click(e);
+            // Application.Exit, called once the user has said Yes, raises this event again.
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+                exit_Click(e);
 		}
 
         private void exit_Click(FormClosingEventArgs e)                                             

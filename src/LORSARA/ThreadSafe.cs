@@ -15,12 +15,13 @@ namespace LORSARA
         public const string sBatchMethodByQuantity = "Q";
         public const string sBatchMethodSelection = "S";
 
-        private static PhotoPop.PhotoPop m_PhotoPop = null;
+        // Each hot-folder thread has its own hidden form and its own photo's file names.
+        [ThreadStatic] private static PhotoPop.PhotoPop m_PhotoPop = null;
         private static bool bWithForm = true;
-        private static string sTemplateFileName = "";
-        private static string sParameterFileName = "";
+        [ThreadStatic] private static string sTemplateFileName = "";
+        [ThreadStatic] private static string sParameterFileName = "";
 
-        private static bool bLock = false;
+        private static volatile bool bLock = false;
         private static readonly object _locker = new object();
 
         private static string sHotFolder_Thread = "";
@@ -220,11 +221,11 @@ namespace LORSARA
             // Spins until the thread started by the previous call has copied the *_Thread fields
             // into its own arguments; Screen_Print_Hot clears bLock as its first step. Without
             // this wait, a second call could overwrite those shared fields before the first thread
-            // reads them.
-            do { } while (bLock);
-            bLock = true;
+            // reads them. The wait and the set run under the lock, so two callers cannot both pass.
             lock (_locker)
             {
+                do { } while (bLock);
+                bLock = true;
                 ThreadSet(sHotFolder, sPath, sPrinter, sPrintSize, bOrientationVertical, sRotateType,
                        sPrinterSettings, sDefaultPageSettings, sDir3DPrint, sDir3DTV, sDirGif);
                 
@@ -309,8 +310,8 @@ namespace LORSARA
 
             string sFileName = "";
             int iCount = 0;
-            // bMustBeInSelected is forced true because bContinue is always true here, so the loop
-            // always runs in the first-time branch of GoProcess, whatever iFileCount is.
+            // bMustBeInSelected is forced true because bContinue is always true here, so the first
+            // pass runs in the first-time branch of GoProcess, whatever iFileCount is.
             bool bMustBeInSelected = (iFileCount > -1);
             bool bContinue = true;
             if (bContinue)
@@ -344,10 +345,9 @@ namespace LORSARA
 
             int iTotalFiles = 0;
             // The argument order differs from GoProcess's parameter names: bSelected lands in its
-            // bMustBeInSelected and bMustBeInSelected lands in its bContinue. Because that last
-            // value stays true, each pass counts the PNG files and returns true even when none are
-            // found, so the loop keeps polling the folder and neither bProcessStop nor the
-            // quantity limit ends it.
+            // bMustBeInSelected and bMustBeInSelected lands in its bContinue. That last value is
+            // true on the first pass only, which counts the PNG files; later passes keep polling
+            // the folder until bProcessStop or the quantity limit ends the loop.
             while (GoProcess(sBatchMethod, iBatchMethodQty, ref iCount, ref sIncomingPhotosFolder, ref sFileName, ref iTotalFiles,
                         ref bSelected, ref sSelectedFiles, bMustBeInSelected))
             {
@@ -371,7 +371,7 @@ namespace LORSARA
                     iFileNameNumber++;
                 }
 
-                if (bMustBeInSelected && !bContinue)
+                if (bMustBeInSelected && bContinue)
                 {
                     bMustBeInSelected = false;
                 }
@@ -456,8 +456,12 @@ namespace LORSARA
                     {
                         DoEvents();
 
-                        ContinueProcessFile(sIncomingPhotosFolder, ref sFileName, ref iTotalFiles,
-                            bMustBeInSelected, sSelectedFiles);
+                        // With no photo left, the name of the one just moved must not come back.
+                        if (!ContinueProcessFile(sIncomingPhotosFolder, ref sFileName, ref iTotalFiles,
+                            bMustBeInSelected, sSelectedFiles))
+                        {
+                            sFileName = "";
+                        }
                     }
                 }
             }
@@ -547,8 +551,8 @@ namespace LORSARA
 
                             // Template and settings are resolved from the photo's own folder
                             // inside OpenPhotoPop, which sets sTemplateFileName and
-                            // sParameterFileName. MoveToProcessedFolder depends on those static
-                            // values staying as set for this photo.
+                            // sParameterFileName. MoveToProcessedFolder depends on those
+                            // per-thread values staying as set for this photo.
                             OpenPhotoPop(sFileName, "", sDir3DPrint, sDir3DTV, sDirGif);
 
                             bSuccess = true;
@@ -721,10 +725,14 @@ namespace LORSARA
             try
             {
                 // Opening with FileShare.None fails with an IOException while any other handle is
-                // open. Other exceptions, such as access denied, are not caught here.
+                // open; a file this process may not write to is skipped the same way.
                 stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
             }
             catch (IOException)
+            {
+                return true;
+            }
+            catch (UnauthorizedAccessException)
             {
                 return true;
             }

@@ -142,6 +142,7 @@ namespace PhotoPop {
             Scene_BdDepth=         GetXmlParam_d("SCENE",      "BackdropDepth");
             Scene_CameraDistance=  (int)GetXmlParam_d("SCENE","CameraDistance");
             Scene_CameraAngle=     GetXmlParam_d("SCENE",      "CameraAngle");
+            Scene_WmFrame=         GetXmlParam_b("SCENE",      "WmFrame");
 
             Output_NbViews=   (int)GetXmlParam_d("OUTPUT",      "NbViews");
             Output_FileFormat=     GetXmlParam_s("OUTPUT",      "FileFormat");
@@ -173,6 +174,7 @@ namespace PhotoPop {
             SetXmlParam("SCENE", "BackdropDepth", Scene_BdDepth);
             SetXmlParam("SCENE", "CameraDistance",(double)Scene_CameraDistance);
             SetXmlParam("SCENE", "CameraAngle",   Scene_CameraAngle);
+            SetXmlParam("SCENE", "WmFrame",       Scene_WmFrame);
 
             SetXmlParam("OUTPUT", "NbViews",      (double)Output_NbViews);
             SetXmlParam("OUTPUT", "FileFormat",   Output_FileFormat);

@@ -343,6 +343,9 @@ namespace PhotoPop
             }
 
             formGraph.Dispose();
+            myFont.Dispose();
+            myPen.Dispose();
+            myBrush.Dispose();
             return imageNew;
         }
 
@@ -750,8 +753,8 @@ namespace PhotoPop
             {
                 case BgMode.SameIm:
                     // The filled backdrop is cached until the segmentation or photo changes and
-                    // m_ShadowHoleFilled is reset. Dimming is applied after the fill on every
-                    // call.
+                    // m_ShadowHoleFilled is reset. A dimmed backdrop is not kept as the cache, so
+                    // the next call fills and dims it afresh instead of dimming it again.
                     if ((BackdropIm == null) || (m_ShadowHoleFilled == false))
                     {
                         if (BackdropIm != null)
@@ -762,7 +765,12 @@ namespace PhotoPop
                         m_ShadowHoleFilled = true;
                     }
                     if (Conf.Backdrop_Dim)
-                        BackdropIm = Dim(BackdropIm);
+                    {
+                        Image filledIm = BackdropIm;
+                        BackdropIm = Dim(filledIm);
+                        filledIm.Dispose();
+                        m_ShadowHoleFilled = false;
+                    }
                     break;
 
                 case BgMode.OtherIm:
@@ -1423,7 +1431,11 @@ namespace PhotoPop
                 System.Threading.Thread.Sleep(100);
 
                 if (Conf.Backdrop_Mode == BgMode.Transparent)
-                    im = MakeTransparent(im, Color.Magenta);
+                {
+                    Image imOpaque = im;
+                    im = MakeTransparent(imOpaque, Color.Magenta);
+                    imOpaque.Dispose();
+                }
 
                 try
                 {
@@ -1445,6 +1457,7 @@ namespace PhotoPop
                 {
                     nbFailed++;
                 }
+                im.Dispose();
             }
 
             // The AVI, interlace, GIF and 3DTV outputs are built only when every view saved
@@ -1647,7 +1660,9 @@ namespace PhotoPop
 
             GetTemplateBitmap(ref bmBG, ref bmFG);
 
-            bm = BitmapSandwich(bmBG, bm, bmFG);
+            Bitmap bmInterlaced = bm;
+            bm = BitmapSandwich(bmBG, bmInterlaced, bmFG);
+            bmInterlaced.Dispose();
 
             bmBG.Dispose(); bmBG = null;
             bmFG.Dispose(); bmFG = null;
@@ -2371,6 +2386,8 @@ namespace PhotoPop
                     dirName = "";
                 }
             }
+            if (dirName == "")
+                return dirName;
 
            dirName = dirName +"/"+ jobName;
            if (System.IO.Directory.Exists(dirName) == false)
@@ -2530,6 +2547,7 @@ namespace PhotoPop
                 formGraph.DrawImage(im, 0, 0, W_, H_);
 
                 formGraph.Dispose();
+                im.Dispose();
                 // The AVI buffer is flipped vertically once the frame is drawn into it, since that
                 // buffer is stored bottom-up.
                 bm.RotateFlip(RotateFlipType.Rotate180FlipX);

@@ -28,10 +28,10 @@ namespace PhotoPop
 	{
 		
 		/// <summary>
-		/// The device is static, so every RendererControl instance shares it and the latest
-		/// InitializeDXDevice call replaces it for all of them.
+		/// The device is static for each thread, so every RendererControl instance of one thread
+		/// shares it and the latest InitializeDXDevice call replaces it for all of them.
 		/// </summary>
-		static Device device;
+		[ThreadStatic] static Device device;
         Texture[] theTexture;
 
 		public float imageWidth;
@@ -102,13 +102,16 @@ namespace PhotoPop
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
 			PresentParameters pp = new PresentParameters();
 			pp.Windowed = true;
-			pp.SwapEffect = SwapEffect.Discard;
+			// Copy keeps the back buffer after Present, so exported pictures read the frame shown.
+			pp.SwapEffect = SwapEffect.Copy;
 			pp.EnableAutoDepthStencil = true;
 			// A 16-bit depth buffer is created with the swap chain so ZBufferEnable has a buffer
 			// to test against.
 			pp.AutoDepthStencilFormat = DepthFormat.D16;
 
 			CreateFlags cf = CreateFlags.SoftwareVertexProcessing;
+			if (device != null)
+				device.Dispose();
 			device = new Device(0, DeviceType.Hardware, this, cf, pp);
 
 
@@ -117,9 +120,10 @@ namespace PhotoPop
 			device.RenderState.Lighting = false;
 			device.RenderState.AlphaBlendEnable = true;
 			device.RenderState.AlphaBlendEnable = true;
-			// With AlphaTestEnable, pixels pass when their alpha is less than or equal to the
-			// reference value, alongside SourceAlpha/InvSourceAlpha blending.
-			device.RenderState.AlphaFunction = Compare.LessEqual;
+			// With AlphaTestEnable, pixels pass when their alpha is greater than the reference
+			// value 0, so only fully transparent texels are dropped, alongside
+			// SourceAlpha/InvSourceAlpha blending.
+			device.RenderState.AlphaFunction = Compare.Greater;
 			device.RenderState.AlphaTestEnable = true;
 			device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 			device.RenderState.SourceBlend = Blend.SourceAlpha;
@@ -133,9 +137,9 @@ namespace PhotoPop
 			device.TextureState[0].AlphaOperation = TextureOperation.SelectArg1;
 			device.TextureState[0].AlphaArgument1 = TextureArgument.TextureColor;
 
-            // DeviceResizing goes to the same handler as the control's Resize event, so textures
+            // DeviceReset goes to the same handler as the control's Resize event, so textures
             // and render states are rebuilt after a back-buffer reset.
-            device.DeviceResizing += new CancelEventHandler(RendererControl_Resize);
+            device.DeviceReset += new EventHandler(RendererControl_Resize);
 
 		}
 
@@ -409,8 +413,8 @@ namespace PhotoPop
         {
             // The step divides the range into nbPictures-1 gaps so the first and last pictures
             // land on angleFrom and angleTo, e.g. 0 to 90 with 4 pictures gives 0, 30, 60, 90.
-            // nbPictures of 1 divides by zero.
-            float Angle = (angleTo - angleFrom) / (nbPictures - 1);
+            // A single picture is taken at angleFrom.
+            float Angle = (nbPictures > 1) ? (angleTo - angleFrom) / (nbPictures - 1) : 0;
 
             int OKED = 0;
             for (int i = 0; i < nbPictures; i++)
@@ -438,6 +442,7 @@ namespace PhotoPop
                         else if (extension.ToLower() == "jpg") { Microsoft.DirectX.Direct3D.SurfaceLoader.Save(fileName, ImageFileFormat.Jpg, backBuffer); }
                         else if (extension.ToLower() == "png") { Microsoft.DirectX.Direct3D.SurfaceLoader.Save(fileName, ImageFileFormat.Png, backBuffer); }
                         else if (extension.ToLower() == "tga") { Microsoft.DirectX.Direct3D.SurfaceLoader.Save(fileName, ImageFileFormat.Tga, backBuffer); }
+                        backBuffer.Dispose();
 
                }
                     catch { OKED++; }
@@ -461,6 +466,7 @@ namespace PhotoPop
             // reflects the last rendered frame.
             Surface backBuffer = device.GetBackBuffer(0, 0, BackBufferType.Mono);
             Microsoft.DirectX.GraphicsStream strm = Microsoft.DirectX.Direct3D.SurfaceLoader.SaveToStream(ImageFileFormat.Png, backBuffer);
+            backBuffer.Dispose();
             Image image = Image.FromStream(strm);
             return image;
         }
@@ -528,6 +534,14 @@ namespace PhotoPop
 			{
 				if(components != null)
 					components.Dispose();
+				if (theTexture != null)
+					foreach (Texture t in theTexture)
+						if (t != null) t.Dispose();
+				if (device != null)
+				{
+					device.Dispose();
+					device = null;
+				}
 			}
 			base.Dispose( disposing );
 		}
@@ -589,7 +603,7 @@ namespace PhotoPop
                 device.RenderState.Lighting = false;
                 device.RenderState.AlphaBlendEnable = true;
                 device.RenderState.AlphaBlendEnable = true;
-                device.RenderState.AlphaFunction = Compare.LessEqual;
+                device.RenderState.AlphaFunction = Compare.Greater;
                 device.RenderState.AlphaTestEnable = true;
                 device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
                 device.RenderState.SourceBlend = Blend.SourceAlpha;

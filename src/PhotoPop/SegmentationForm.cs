@@ -94,6 +94,7 @@ namespace PhotoPop
 					g.DrawRectangle(p, x - s / 2, y - s / 2, s - 1, s - 1);
 				else
 					g.DrawEllipse(p, x - s / 2, y - s / 2, s - 1, s - 1);
+				p.Dispose();
 			}
 			// These Graphics outlive the call; under Mono their drawing shows only once flushed.
 			g.Flush();
@@ -157,14 +158,17 @@ namespace PhotoPop
 			if (imForGray == null) return;	
 
 			// All three panels get the same size in SetImage, so editPanel's width serves every
-			// tab. On tabs 1 and 2 the layers are SIOX-sized, so zMagn maps to SIOX coordinates.
-			float zMagn = (float)imForGray.Width / editPanel.Width;
+			// tab. On tabs 1 and 2 zMagn maps to SIOX coordinates, whatever size the layers have.
+			float zMagn = (float)(tabControl.SelectedIndex == 0 ? imForGray.Width : m_wSiox) / editPanel.Width;
 			int s = m_EditBrush.size,	 ss = (int)(s * zMagn);
 			int sh = m_EditBrush.shape, sssh = sh;
 			int x0 = Math.Min(m_EditBrush.X, e.X), x1 = Math.Max(m_EditBrush.X, e.X);
 			int y0 = Math.Min(m_EditBrush.Y, e.Y), y1 = Math.Max(m_EditBrush.Y, e.Y);
 			int xx0 = (int)(0.5 + x0 * zMagn), xx1 = (int)(0.5 + x1 * zMagn);
 			int yy0 = (int)(0.5 + y0 * zMagn), yy1 = (int)(0.5 + y1 * zMagn);
+			// The stroke runs from the last to the current mouse position, in image pixels.
+			int xxFrom = (int)(0.5 + m_EditBrush.X * zMagn), yyFrom = (int)(0.5 + m_EditBrush.Y * zMagn);
+			int xxTo = (int)(0.5 + e.X * zMagn), yyTo = (int)(0.5 + e.Y * zMagn);
 
 			// With no movement there is nothing to paint or redraw.
 			if (x0 == x1 && y0 == y1) return;
@@ -173,7 +177,7 @@ namespace PhotoPop
 			// each side so the whole stamp is covered.
 			Rectangle ROI = new Rectangle(x0 - s / 2, y0 - s / 2, x1 - x0 + s, y1 - y0 + s);
 			Rectangle ROI_X = new Rectangle(xx0 - ss / 2, yy0 - ss / 2, xx1 - xx0 + ss, yy1 - yy0 + ss);
-			Point[] pt = PointList(xx0, yy0, xx1, yy1);
+			Point[] pt = PointList(xxFrom, yyFrom, xxTo, yyTo);
 
 			if ((isLeftDown || isRightDown))
 			{
@@ -218,7 +222,9 @@ namespace PhotoPop
 
 							// Value 1 brings pixels into the foreground and 0 sends them to the
 							// background. Both layers are then rebuilt from the updated result.
-							m_Splitter.subpixelRefine(xx1, yy1, act, value, m_ConfMat, ss, circular);
+							m_Splitter.subpixelRefine(xxTo, yyTo, act, value, m_ConfMat, ss, circular);
+							m_ForegroundIm.Dispose();
+							m_BackgroundIm.Dispose();
 							CalculateFgBgImages(out m_ForegroundIm, out m_BackgroundIm);
 						}
 						break;
@@ -365,6 +371,8 @@ namespace PhotoPop
 				}
 			((Bitmap)imageSiox).UnlockBits(dataI);
 			((Bitmap)maskSiox).UnlockBits(dataM);
+			imageSiox.Dispose();
+			maskSiox.Dispose();
 
 			// segmentate
 			bool isSuccess = m_Splitter.segmentate(m_PixelMat, m_ConfMat, 4, 4);
@@ -390,6 +398,8 @@ namespace PhotoPop
 			g = Graphics.FromImage(imageB);
 			g.DrawImage(backImage, rSource, R, GraphicsUnit.Pixel);
 			g.Dispose();
+			foreImage.Dispose();
+			backImage.Dispose();
 
 			Cursor.Current = cursor;
 			return true;
@@ -492,9 +502,9 @@ namespace PhotoPop
 				for (int x = xa; x <= xb; x++)
 				{
 					pt[x - xa].X = x;
-					// One point per step along the longer axis. From (0,0) to (4,2) this gives y =
-					// 0, 0, 1, 1, 2.
-					pt[x - xa].Y = ya + ((x - xa) * (yb - ya)) / (xb - xa);
+					// One point per step along the longer axis, on the line from (x0,y0) to
+					// (x1,y1). From (0,0) to (4,2) this gives y = 0, 0, 1, 1, 2.
+					pt[x - xa].Y = y0 + ((x - x0) * (y1 - y0)) / (x1 - x0);
 				}
 			}
 			else
@@ -503,7 +513,7 @@ namespace PhotoPop
 				for (int y = ya; y <= yb; y++)
 				{
 					pt[y - ya].Y = y;
-					pt[y - ya].X = xa + ((y - ya) * (xb - xa)) / (yb - ya);
+					pt[y - ya].X = x0 + ((y - y0) * (x1 - x0)) / (y1 - y0);
 				}
 			}
 			return pt;

@@ -230,8 +230,11 @@ namespace PhotoPop
 			DialogResult dr = MessageBox.Show(msg, "2D-3D Photo (tm)", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 			if (dr == DialogResult.OK)
 			{				
-				// Reloads defaults into the working copy only; the caller sees them after Apply.
+				// Reloads defaults into the working copy and the pending picker choices; the caller
+				// sees them after Apply.
 				m_Conf.Load(true);
+				tmpColor = m_Conf.Backdrop_Color;
+				tmpFile = m_Conf.Backdrop_File;
 				DisplayParameters();
 				// Called by hand because setting control values in DisplayParameters does not
 				// refresh every enabled state.

@@ -27,19 +27,9 @@ namespace LORSARA.Tests
                 Assert.False(Work.Find<Button>(form, "button1").Enabled);
 
                 // No keeps the window open.
-                bool asked = false;
-                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
-                answer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Exit Confirmation");
-                    if (box == null) return;
-                    answer.Stop();
-                    asked = true;
-                    box.DialogResult = DialogResult.No;
-                };
-                answer.Start();
+                System.Windows.Forms.Timer answer = Work.Answer("Exit Confirmation", DialogResult.No);
                 form.Close();
-                Assert.True(asked);
+                Assert.False(answer.Enabled);
                 Assert.False(form.IsDisposed);
                 Assert.True(form.Visible);
             }
@@ -61,6 +51,9 @@ namespace LORSARA.Tests
             File.WriteAllText("Input/Parameters.ini",
                 "[Photo]\nFilename=photo.png\n[Template]\nFilename=template.png\n[Action]\nCommand1=JPG\nCommand2=GIF\nCommand3=3DTV\n");
             Work.Photo("Input/photo.png");
+            // A photo the engine may not open (immutable: root cannot write it either) is passed over.
+            Work.Photo("Input/locked.png");
+            System.Diagnostics.Process.Start("chattr", "+i Input/locked.png").WaitForExit();
 
             Work.NoRenderer();
             Thread thread = null;
@@ -73,9 +66,15 @@ namespace LORSARA.Tests
                 File.WriteAllText("Input/Parameters.ini", "[Photo]\nFilename=someone.png\n[Action]\nCommand1=GIF\n");
                 Work.Photo("Input/other.png");
                 Work.Until(() => !File.Exists("Input/other.png") && Directory.GetFiles("Input", "other.png", SearchOption.AllDirectories).Any());
+                Assert.True(File.Exists("Input/locked.png"));
+
+                // A stop request ends the worker.
+                ThreadSafe.ProcessStop(true, false);
+                Assert.True(thread.Join(30000));
             }
             finally
             {
+                System.Diagnostics.Process.Start("chattr", "-i Input/locked.png").WaitForExit();
                 thread.Abort();
             }
 

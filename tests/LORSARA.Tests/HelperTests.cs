@@ -20,6 +20,7 @@ namespace LORSARA.Tests
             Assert.Equal("./Pictures/Def_Backdrop.jpg", conf.Backdrop_File);
 
             conf.Output_NbViews = 7;
+            conf.Scene_WmFrame = true;
             AppConfig copy = conf.Clone();
             copy.Output_NbViews = 9;
             conf.Save();
@@ -27,6 +28,7 @@ namespace LORSARA.Tests
             AppConfig saved = new AppConfig();
             saved.Load(false);
             Assert.Equal(7, saved.Output_NbViews);
+            Assert.True(saved.Scene_WmFrame);
             saved.Load(true);
             Assert.Equal(25, saved.Output_NbViews);
         }

@@ -89,6 +89,52 @@ namespace LORSARA.Tests
             }
         }
 
+        static void Drag(SegmentationForm form, string panel, int x0, int y0, int x1, int y1)
+        {
+            object sender = Work.Find<Panel>(form, panel);
+            typeof(SegmentationForm).GetMethod("editPanel_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { sender, new MouseEventArgs(MouseButtons.Left, 1, x0, y0, 0) });
+            typeof(SegmentationForm).GetMethod("editPanel_MouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { sender, new MouseEventArgs(MouseButtons.Left, 0, x1, y1, 0) });
+        }
+
+        [Fact]
+        public void MarkingAndTouchUpStrokesLandWhereTheMouseWent()
+        {
+            Work.Folder();
+            using (SegmentationForm form = new SegmentationForm())
+            {
+                // A stroke up and to the right marks that diagonal, not the other one.
+                form.SetImage(Image.FromFile(Work.Photo("photo.png", 755, 481)));
+                Drag(form, "editPanel", 100, 400, 400, 100);
+                Bitmap mask = (Bitmap)typeof(SegmentationForm).GetField("m_MaskIm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                int width = Work.Find<Panel>(form, "editPanel").Width;
+                Assert.Equal(0, mask.GetPixel(250 * 755 / width, 250 * 755 / width).A);
+                Assert.Equal(120, mask.GetPixel(150 * 755 / width, 150 * 755 / width).A);
+            }
+            using (SegmentationForm form = new SegmentationForm())
+            {
+                // A photo over 1024 pixels is segmented at 1024x500; a touch-up on the Foreground
+                // tab lands on that grid where the mouse went.
+                Image photo = Image.FromFile(Work.Photo("big.png", 2048, 1000));
+                form.SetImage(photo);
+                Bitmap mask = new Bitmap(2048, 1000, PixelFormat.Format32bppArgb);
+                using (Graphics g = Graphics.FromImage(mask))
+                {
+                    g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                    g.Clear(Color.FromArgb(120, Color.BurlyWood));
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(0, Color.LightGray)), 1000, 450, 40, 100);
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(180, Color.LightGray)), 20, 20, 200, 40);
+                }
+                Assert.True(form.SegmentImage(photo, mask, ref form.m_ForegroundIm, ref form.m_BackgroundIm));
+                Work.Find<TabControl>(form, "tabControl").SelectedIndex = 1;
+                Drag(form, "ForePanel", 100, 40, 110, 40);
+                Assert.Equal(new Size(1024, 500), form.m_ForegroundIm.Size);
+                int width = Work.Find<Panel>(form, "ForePanel").Width;
+                Assert.Equal(255, ((Bitmap)form.m_ForegroundIm).GetPixel(110 * 1024 / width, 40 * 1024 / width).A);
+            }
+        }
+
         [Fact]
         public void SettingsApplyRebuildsTheViewAndSettingsOpenAgainAfterClosing()
         {
@@ -97,6 +143,15 @@ namespace LORSARA.Tests
             {
                 Work.Find<Button>(window, "buttonSettings").PerformClick();
                 SettingsForm settings = Application.OpenForms.OfType<SettingsForm>().Single();
+
+                // The photo's own backdrop, dimmed: applying again does not dim it twice.
+                Work.Find<CheckBox>(settings, "ctrlDim").Checked = true;
+                Work.Find<Button>(settings, "buttonApply").PerformClick();
+                Color dimmed = ((Bitmap)Work.Find<PictureBox>(window, "box2").Image).GetPixel(0, 0);
+                Assert.NotEqual(Color.FromArgb(235, 235, 220).ToArgb(), dimmed.ToArgb());
+                Work.Find<Button>(settings, "buttonApply").PerformClick();
+                Assert.Equal(dimmed, ((Bitmap)Work.Find<PictureBox>(window, "box2").Image).GetPixel(0, 0));
+
                 Work.Find<RadioButton>(settings, "rbColor").Checked = true;
                 Work.Find<Button>(settings, "buttonApply").PerformClick();
 
@@ -114,19 +169,26 @@ namespace LORSARA.Tests
         }
 
         [Fact]
-        public void SettingsKeepAnAbsoluteBackdropPath()
+        public void SettingsKeepAnAbsoluteBackdropPathUntilResetToTheDefaults()
         {
             AppConfig conf = new AppConfig();
             conf.Load(true);
             conf.Backdrop_File = "/srv/backdrops/sea.jpg";
+            conf.Backdrop_Color = Color.Teal;
             AppConfig applied = null;
             using (SettingsForm settings = new SettingsForm(conf, ""))
             {
                 settings.m_SettingsChangedDelegate = c => applied = c;
                 settings.Show();
                 Work.Find<Button>(settings, "buttonApply").PerformClick();
+                Assert.Equal("/srv/backdrops/sea.jpg", applied.Backdrop_File);
+
+                Work.Answer("2D-3D Photo (tm)", DialogResult.OK);
+                Work.Find<Button>(settings, "buttonReset").PerformClick();
+                Work.Find<Button>(settings, "buttonApply").PerformClick();
             }
-            Assert.Equal("/srv/backdrops/sea.jpg", applied.Backdrop_File);
+            Assert.Equal("./Pictures/Def_Backdrop.jpg", applied.Backdrop_File);
+            Assert.Equal(Color.FromArgb(128, 80, 80).ToArgb(), applied.Backdrop_Color.ToArgb());
         }
 
         [Fact]
@@ -141,8 +203,13 @@ namespace LORSARA.Tests
                 Assert.Equal(new[] { "view001.PNG", "view002.PNG", "view003.PNG" }, views.Select(Path.GetFileName));
                 Assert.False(Work.Same(Image.FromFile(views[0]), Image.FromFile(views[2])));
 
-                // Animate swings the view while it is checked, after the export as well.
+                // A single picture is the view at the first angle.
                 RendererControl view = Work.Find<RendererControl>(window, "dxCtrl");
+                view.ExportBitmaps(-12, 12, 1, Path.Combine(dir, "single"), "png");
+                view.SetCamera(-12, 0, 0, 0);
+                Assert.True(Work.Same(Image.FromFile(Path.Combine(dir, "single001.png")), view.GetBitmap()));
+
+                // Animate swings the view while it is checked, after the export as well.
                 Work.Find<CheckBox>(window, "AnimateCtrl").Checked = true;
                 Image first = view.GetBitmap();
                 Work.Until(() => !Work.Same(first, view.GetBitmap()), 10);

@@ -58,6 +58,21 @@ namespace LORSARA.Tests
             typeof(PhotoPop.RendererControl).GetField("device", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
+        /// <summary>Answers the message box with this title once it shows; the timer stops then.</summary>
+        public static System.Windows.Forms.Timer Answer(string title, DialogResult result)
+        {
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+            answer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title);
+                if (box == null) return;
+                answer.Stop();
+                box.DialogResult = result;
+            };
+            answer.Start();
+            return answer;
+        }
+
         public static void Until(Func<bool> done, int seconds = 120)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
