@@ -71,15 +71,7 @@ namespace LORSARA.Tests
             using (SegmentationForm form = new SegmentationForm())
             {
                 form.SetImage(photo);
-                // The form's mask: alpha 120 unknown, 0 a foreground stroke, 180 a background stroke.
-                Bitmap mask = new Bitmap(80, 60, PixelFormat.Format32bppArgb);
-                using (Graphics g = Graphics.FromImage(mask))
-                {
-                    g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
-                    g.Clear(Color.FromArgb(120, Color.BurlyWood));
-                    g.FillRectangle(new SolidBrush(Color.FromArgb(0, Color.LightGray)), 38, 25, 4, 10);
-                    g.FillRectangle(new SolidBrush(Color.FromArgb(180, Color.LightGray)), 2, 2, 20, 4);
-                }
+                Bitmap mask = Mask(photo.Size, new Rectangle(38, 25, 4, 10), new Rectangle(2, 2, 20, 4));
                 Image fore = null, back = null;
                 Assert.True(form.SegmentImage(photo, mask, ref fore, ref back));
 
@@ -87,6 +79,20 @@ namespace LORSARA.Tests
                 Assert.Equal(0, ((Bitmap)fore).GetPixel(70, 50).A);     // the ground, away from the stroke
                 Assert.Equal(255, ((Bitmap)back).GetPixel(70, 50).A);
             }
+        }
+
+        /// <summary>The form's mask: alpha 120 unknown, 0 a foreground stroke, 180 a background stroke.</summary>
+        static Bitmap Mask(Size size, Rectangle fore, Rectangle back)
+        {
+            Bitmap mask = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(mask))
+            {
+                g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                g.Clear(Color.FromArgb(120, Color.BurlyWood));
+                g.FillRectangle(new SolidBrush(Color.FromArgb(0, Color.LightGray)), fore);
+                g.FillRectangle(new SolidBrush(Color.FromArgb(180, Color.LightGray)), back);
+            }
+            return mask;
         }
 
         static void Drag(SegmentationForm form, string panel, int x0, int y0, int x1, int y1)
@@ -118,14 +124,7 @@ namespace LORSARA.Tests
                 // tab lands on that grid where the mouse went.
                 Image photo = Image.FromFile(Work.Photo("big.png", 2048, 1000));
                 form.SetImage(photo);
-                Bitmap mask = new Bitmap(2048, 1000, PixelFormat.Format32bppArgb);
-                using (Graphics g = Graphics.FromImage(mask))
-                {
-                    g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
-                    g.Clear(Color.FromArgb(120, Color.BurlyWood));
-                    g.FillRectangle(new SolidBrush(Color.FromArgb(0, Color.LightGray)), 1000, 450, 40, 100);
-                    g.FillRectangle(new SolidBrush(Color.FromArgb(180, Color.LightGray)), 20, 20, 200, 40);
-                }
+                Bitmap mask = Mask(photo.Size, new Rectangle(1000, 450, 40, 100), new Rectangle(20, 20, 200, 40));
                 Assert.True(form.SegmentImage(photo, mask, ref form.m_ForegroundIm, ref form.m_BackgroundIm));
                 Work.Find<TabControl>(form, "tabControl").SelectedIndex = 1;
                 Drag(form, "ForePanel", 100, 40, 110, 40);
