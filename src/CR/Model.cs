@@ -89,7 +89,7 @@ namespace CR {
         public List<Seg> listSeg;
         public List<Tri> listTri;
         int NbPointsInContour;
-        static int popo;
+        static int NbToleranceCases;
 
         /// <summary>
         /// Rounds half away from zero, e.g. 2.5 gives 3 and -2.5 gives -3, where a plain cast would
@@ -402,8 +402,8 @@ namespace CR {
             double diffCx = D.x-C.x;
             double diffCy = D.y-C.y;
 // Segment AD
-            double diffACx = D.x-A.x;
-            double diffACy = D.y-A.y;
+            double diffADx = D.x-A.x;
+            double diffADy = D.y-A.y;
 
             // Common points
             if(A.x==C.x && A.y==C.y)
@@ -426,12 +426,12 @@ namespace CR {
             // drawing's units; collinear overlaps therefore count as no crossing.
             if(denominator*denominator <= (lenA+lenB)/100000.0)
             {
-                popo++;
+                NbToleranceCases++;
                 return false;
             }
 
-            double t=(1.0*diffACx*diffCy-diffACy*diffCx)/(-denominator);
-            double u=(1.0*diffACx*diffAy-diffACy*diffAx)/(denominator);
+            double t=(1.0*diffADx*diffCy-diffADy*diffCx)/(-denominator);
+            double u=(1.0*diffADx*diffAy-diffADy*diffAx)/(denominator);
 
             // Be somewhat tolerant near the ends of the segments.
             const double dTol = 1.0e-3;
@@ -448,14 +448,14 @@ namespace CR {
             // range, counts as a crossing, so a point lying on an edge blocks segments through it.
             if (bTinTol  ||  bTinTolUn) {
                 if (Uok) {
-                    popo++;
+                    NbToleranceCases++;
                     return true;
                 }
             }
 
             if (bUinTol  ||  bUinTolUn) {
                 if (Tok) {
-                    popo++;
+                    NbToleranceCases++;
                     return true;
                 }
             }
@@ -495,7 +495,7 @@ namespace CR {
 
             // Counts UNDECIDED segments; the loop below relies on this staying exactly equal to
             // the number still undecided.
-            int      NbRemovedSectionsToBeBuilt = 0;
+            int      NbUndecidedSegments = 0;
 
             int iA, iB;
             for (iA = 0; iA < listPnt.Count-1; iA++) {
@@ -525,7 +525,7 @@ namespace CR {
                         seg.status = e_status.KEEP;
                     } else {
                         seg.status = e_status.UNDECIDED;
-                        NbRemovedSectionsToBeBuilt++;
+                        NbUndecidedSegments++;
                     }
                     listSeg.Add(seg);
                 }  // iB
@@ -547,7 +547,7 @@ namespace CR {
                         if (SegmentsIntersect(seg, seg1)) {
                             seg1.status = e_status.DISPOSE;
                             listSeg[i1] = seg1;
-                            NbRemovedSectionsToBeBuilt--;
+                            NbUndecidedSegments--;
                         }
                     }  // i1
                 }
@@ -555,7 +555,7 @@ namespace CR {
 
             // Each pass settles at least the chosen segment, so the count strictly falls and the
             // loop ends.
-            while (NbRemovedSectionsToBeBuilt > 0) {
+            while (NbUndecidedSegments > 0) {
                 iSegShort = -1;
                 len = 0;
 
@@ -589,7 +589,7 @@ namespace CR {
                     if (SegmentsIntersect(segShort, seg1)) {
                         seg1.status = e_status.DISPOSE;
                         listSeg[i1] = seg1;
-                        NbRemovedSectionsToBeBuilt--;
+                        NbUndecidedSegments--;
                     }
                 }
 
@@ -597,7 +597,7 @@ namespace CR {
                 // of all of the segment that were still undecided.
                 segShort.status = e_status.KEEP;
                 listSeg[iSegShort] = segShort;
-                NbRemovedSectionsToBeBuilt--;
+                NbUndecidedSegments--;
             }  // while
 
             // Now dispose of all of the segment of type e_status.DISPOSE
@@ -629,7 +629,7 @@ namespace CR {
                         iIndex[4] = listSeg[i2].iM;      iIndex[5] = listSeg[i2].iN;
 
                         // 1) We need 6 points which appear exactly twice
-                        bool bPuce = true;
+                        bool bEachTwice = true;
                         int i, j;
                         for (i = 0; i < 6; i++) {
                             iCount[i] = 0;
@@ -639,12 +639,12 @@ namespace CR {
                                 }
                             }
                             if (iCount[i] != 2) {
-                                bPuce = false;
+                                bEachTwice = false;
                                 break;
                             }
                         }
 
-                        if (!bPuce) {
+                        if (!bEachTwice) {
                             continue;
                         }
 
@@ -971,7 +971,7 @@ namespace CR {
                 if (dLen == 0) {
                     continue;
                 }
-                dInc = (double)howManyPix;
+                dInc = howManyPix;
                 // Capping at a quarter of the side means the two ends moving toward each other
                 // never meet or pass.
                 if (dInc > dLen/4) {
