@@ -82,10 +82,10 @@ namespace LORSARA
 		/// </summary>
 		private void OpenPhotoPop(string sPhotoFile,string sSegmentedFile)                           
 		{
-            bool bAutoOuput = true;
+            bool bAutoOutput = true;
 			if(m_PhotoPop == null)
 			{
-				NewPhotoPop(sPhotoFile,sSegmentedFile,bAutoOuput);
+				NewPhotoPop(sPhotoFile,sSegmentedFile,bAutoOutput);
 				return;
 			}
 			if(!m_PhotoPop.IsDisposed)
@@ -93,7 +93,7 @@ namespace LORSARA
 				PhotoPopRun();
 				return;
 			}
-			NewPhotoPop(sPhotoFile,sSegmentedFile,bAutoOuput); 
+			NewPhotoPop(sPhotoFile,sSegmentedFile,bAutoOutput); 
 		}
 
 		private void NewPhotoPop(string sPhotoFile,string sSegmentedFile,bool bAutoOutput)           
@@ -176,24 +176,24 @@ namespace LORSARA
 			PrintArray = new Thread[nbWork];
 			for (int i = 0; i < nbWork; i++)
 			{
-				string sDistCode = "";                                                              
-				string sPhotoFile = "";                                                             
+				string sHotFolder = "";                                                              
+				string sPrinter = "";                                                             
 				string sFileToPrint = "";     
 				string sPrintSizeDisplay = "";                                                      
 				string sPrintSize = PrintSizeCode(sPrintSizeDisplay);                                    
-				bool bRotateLeft = false;                                                           
+				bool bOrientationVertical = false;                                                           
 				string sRotateTypeDisplay = "";                                                     
 				string sRotateType = RotateTypeCode(sRotateTypeDisplay);                                 
-				string sNbPrints = "";                                                              
-				string sTakePictureOnly = "";                                                       
+				string sPrinterSettings = "";                                                              
+				string sDefaultPageSettings = "";                                                       
 
 				sFileToPrint = dirInput;                                                    
 				// The thread is passed by ref so HotPrintThread can store it in PrintArray, which
 				// KillThread later stops.
 				ThreadSafe.HotPrintThread(ref PrintArray[i],
-					sDistCode, sFileToPrint, sPhotoFile,
-					sPrintSize, bRotateLeft, sRotateType,
-					sNbPrints, sTakePictureOnly,
+					sHotFolder, sFileToPrint, sPrinter,
+					sPrintSize, bOrientationVertical, sRotateType,
+					sPrinterSettings, sDefaultPageSettings,
 					dir3DPrint, dir3DTV, dirGif);
 			}
         }
@@ -225,10 +225,10 @@ namespace LORSARA
 
         private void exit_Click(FormClosingEventArgs e)                                             
         {
-            DialogResult result5 = MessageBox.Show("Do you really want to close the " + this.Text + " Software?", "Exit Confirmation", MessageBoxButtons.YesNoCancel,
+            DialogResult result = MessageBox.Show("Do you really want to close the " + this.Text + " Software?", "Exit Confirmation", MessageBoxButtons.YesNoCancel,
                                                                                                 MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             // Only Yes closes the application; No and Cancel both keep the form open.
-            if (result5 == DialogResult.Yes)                                                        
+            if (result == DialogResult.Yes)                                                        
             {
                 MessageFormDispose();                                                               
                 e.Cancel = false;

@@ -121,7 +121,6 @@ namespace LORSARA
             PhotoPopParametersGetSet(sPhotoFile);
         }
 
-        // Section: PhotoPop Parameters
         private static void ParametersLoad(string sPhotoFileName, ref string sINIFile,
             ref string sTemplateFileName, ref string sCommand1, ref string sCommand2, ref string sCommand3)
         {
@@ -286,13 +285,13 @@ namespace LORSARA
             string sFiles = "";
             
             iBatchMethodQty = 0;
-            int iCount1 = -1;
+            int iFileCount = -1;
             string sFileName2 = "";
             bool bAutoPause = false;
 
             BatchProcess(sFileName, bOutputToFile, sFileType, bFileNameOriginal, bFileNameNumbered, iFileNameNumberStart, sFileNamePrefix, sFileNameSuffix, sSaveToFolder,
                bOutputToPrinter, sPrinter, sPrintSize, bOrientationVertical, sRotateType,
-                       sPrinterSettings, sDefaultPageSettings, sBatchMethod, iBatchMethodQty, sFiles, iCount1, sFileName2, bAutoPause,
+                       sPrinterSettings, sDefaultPageSettings, sBatchMethod, iBatchMethodQty, sFiles, iFileCount, sFileName2, bAutoPause,
                        sDir3DPrint, sDir3DTV, sDirGif);
         }
         #endregion
@@ -584,10 +583,10 @@ namespace LORSARA
 
                 // The companion name is taken from the template path; if no such file exists,
                 // nothing is moved for it.
-                string sTemplateFileNameGif = PhotoPop.PhotoPop.GetFGFilename(sTemplateFileName);
-                if (File.Exists(sTemplateFileNameGif))
+                string sTemplateFileNameFG = PhotoPop.PhotoPop.GetFGFilename(sTemplateFileName);
+                if (File.Exists(sTemplateFileNameFG))
                 {
-                    Procs.FileClass.MoveToFolder(sTemplateFileNameGif, bReverse, sProcessedFolder, true);
+                    Procs.FileClass.MoveToFolder(sTemplateFileNameFG, bReverse, sProcessedFolder, true);
                 }
             }
 
