@@ -119,10 +119,10 @@ namespace PhotoPop
         Image BackdropIm;
         Image SegmentedWmIm;    // Watermarked
 
-        Size FullSize0;
-        Size FullSize1;
-        Size FullSize2;
-        Size FullSize3;
+        Size FullSizePhoto;
+        Size FullSizeSegment;
+        Size FullSizeBackdrop;
+        Size FullSizeView;
 
         bool m_ShadowHoleFilled;
 
@@ -148,10 +148,10 @@ namespace PhotoPop
 
         private void PhotoPop_Load()
         {
-            FullSize0 = pictureBoxPhoto.Size;
-            FullSize1 = pictureBoxSegment.Size;
-            FullSize2 = box2.Size;
-            FullSize3 = dxCtrl.Size;
+            FullSizePhoto = pictureBoxPhoto.Size;
+            FullSizeSegment = pictureBoxSegment.Size;
+            FullSizeBackdrop = box2.Size;
+            FullSizeView = dxCtrl.Size;
 
             Conf.Load(false);
 
@@ -206,7 +206,7 @@ namespace PhotoPop
             // example, 4000x3000 with Output_Size 1000 becomes 1000x750.
             if (Conf.Output_SameSize == false)
             {
-                float ratio = (float)W_ / (float)H_;
+                float ratio = (float)W_ / H_;
 
                 if (W_ > Conf.Output_Size)
                 {
@@ -239,11 +239,11 @@ namespace PhotoPop
                 SegmentedIm = new Bitmap(im0, W_, H_);
             }
 
-            pictureBoxPhoto.Size = ResizeAccordingToRatio(FullSize0, im0.Size);
-            pictureBoxSegment.Size = ResizeAccordingToRatio(FullSize1, im0.Size);
-            box2.Size = ResizeAccordingToRatio(FullSize2, im0.Size);
+            pictureBoxPhoto.Size = ResizeAccordingToRatio(FullSizePhoto, im0.Size);
+            pictureBoxSegment.Size = ResizeAccordingToRatio(FullSizeSegment, im0.Size);
+            box2.Size = ResizeAccordingToRatio(FullSizeBackdrop, im0.Size);
 
-            dxCtrl.Size = ResizeAccordingToRatio(FullSize3, im0.Size);
+            dxCtrl.Size = ResizeAccordingToRatio(FullSizeView, im0.Size);
 
             AnimateCtrl.Top = dxCtrl.Top + dxCtrl.Height - AnimateCtrl.Height;
 
@@ -1036,7 +1036,7 @@ namespace PhotoPop
             if (Conf.Scene_CameraDistance == 2)
                 m_zCloser = distanceCam * 0.10;
 
-            double d = ((double)W_) * Conf.Scene_BdDepth / 100.0;
+            double d = W_ * Conf.Scene_BdDepth / 100.0;
             double offset0 = 0;
             double newHorizDegr_rad = 0;
 
@@ -1104,12 +1104,11 @@ namespace PhotoPop
                 newHorizDegr_rad = 2.0 * Math.Atan(camWide / (-z2));
             }
 
-            // Despite its name this is a height in scene units, not an angle. It is the photo
-            // height scaled by (distanceCam + d) / distanceCam so that the backdrop, pushed back
-            // by d, still fills the view vertically.
-            double newVertFovRadian = H_ * (distanceCam + d) / distanceCam;
+            // The photo height scaled by (distanceCam + d) / distanceCam so that the backdrop,
+            // pushed back by d, still fills the view vertically.
+            double backdropHeight = H_ * (distanceCam + d) / distanceCam;
 
-            newVertFovRadian *= 1.02;              // for margin 
+            backdropHeight *= 1.02;              // for margin 
 
             // The backdrop is a curved strip of 12 columns by 2 rows: column 0 and column 11 sit
             // at the outer half-angle newHorizDegr_rad/2, while columns 1 to 10 spread evenly over
@@ -1133,14 +1132,14 @@ namespace PhotoPop
                 z1 -= (offset0 - d);
 
                 // Top
-                TheModel.listPnt[k] = new CR.Model.Pxyz(x, -newVertFovRadian / 2, z1, 0);
-                tX[k] = (double)(k + 0) / (double)(11);
-                tY[k] = (double)(0) / (double)(1);
+                TheModel.listPnt[k] = new CR.Model.Pxyz(x, -backdropHeight / 2, z1, 0);
+                tX[k] = (double)k / 11;
+                tY[k] = 0;
 
                 // Bottom
-                TheModel.listPnt[k + 12] = new CR.Model.Pxyz(x, +newVertFovRadian / 2, z1, 0);
-                tX[k + 12] = (double)(k + 0) / (double)(11);
-                tY[k + 12] = (double)(1) / (double)(1);         // DirectX
+                TheModel.listPnt[k + 12] = new CR.Model.Pxyz(x, +backdropHeight / 2, z1, 0);
+                tX[k + 12] = (double)k / 11;
+                tY[k + 12] = 1;         // DirectX
             }
 
             // Each of the 11 column gaps becomes two triangles that share the edge (t+1, t+12).
@@ -1187,8 +1186,8 @@ namespace PhotoPop
                     TheModel.listPnt.Add(new CR.Model.Pxyz(i + hW_, j + hH_, z0, 0));
                     // Texture coordinates are normalised by W_-1 and H_-1, so the clamped edge
                     // vertices map exactly to u, v = 1.
-                    tX[iHorz + iVert * WPnt] = (double)i / (double)(W_ - 1);
-                    tY[iHorz + iVert * WPnt] = (double)j / (double)(H_ - 1);
+                    tX[iHorz + iVert * WPnt] = (double)i / (W_ - 1);
+                    tY[iHorz + iVert * WPnt] = (double)j / (H_ - 1);
                 }
             }
 
@@ -1668,7 +1667,7 @@ namespace PhotoPop
             bmFG.Dispose(); bmFG = null;
 
             // The stored resolution is the printer resolution plus one in each direction.
-            bm.SetResolution((float)(PhotoPop.DEF_PRINTER_RESOLUTION_X + 1), (float)(PhotoPop.DEF_PRINTER_RESOLUTION_Y + 1));
+            bm.SetResolution(PhotoPop.DEF_PRINTER_RESOLUTION_X + 1, PhotoPop.DEF_PRINTER_RESOLUTION_Y + 1);
 
             sDir3DPrint = VerifyOrCreateDirectory(sDir3DPrint, "");
             string sJpgFile1 = Path.GetFileNameWithoutExtension(sPhotoFile);
@@ -1683,11 +1682,11 @@ namespace PhotoPop
         {
             string sTemplateFN = sTemplateFileName;
 
-            bmBG = (Bitmap)(ImageFromFileNoLock(sTemplateFN));
+            bmBG = (Bitmap)ImageFromFileNoLock(sTemplateFN);
 
             // Get FG side
             sTemplateFN = GetFGFilename(sTemplateFN);
-            bmFG = (Bitmap)(ImageFromFileNoLock(sTemplateFN));
+            bmFG = (Bitmap)ImageFromFileNoLock(sTemplateFN);
         }
 
         public static string GetFGFilename(string sFN)
@@ -1723,7 +1722,7 @@ namespace PhotoPop
                     int xNew = (int)(0 * phi);
                     int yNew = (int)(0 * phi / 2.0f);
                     Rectangle rectNew = new Rectangle(
-                        (int)(xNew), (int)(yNew), 
+                        xNew, yNew, 
                         (int)(WidthOrg * phi * percent / 100.0f), (int)(HeightOrg * phi * percent / 100.0f));
 
                     Rectangle rectFG = new Rectangle(0, 0, bm2.Width, bm2.Height);
@@ -1816,8 +1815,8 @@ namespace PhotoPop
             int iWidthInPixel = sizeScreen.Width;
             int iHeightInPixel = sizeScreen.Height;
 
-            decimal dPrinterResolutionX = 600;
-            decimal dPrinterResolutionY = 600;
+            decimal dPrinterResolutionX = DEF_PRINTER_RESOLUTION_X;
+            decimal dPrinterResolutionY = DEF_PRINTER_RESOLUTION_Y;
 
             CorrectPrinterResolution(ref dPrinterResolutionX, ref dPrinterResolutionY);
 
@@ -1827,9 +1826,9 @@ namespace PhotoPop
             // Prepare and print image array
             int iLenInPixel = 0;
             if (bHorizontalLines)
-                iLenInPixel = (int)((decimal)(sizeScreen.Height) * dEnlargeFactorY);
+                iLenInPixel = (int)(sizeScreen.Height * dEnlargeFactorY);
             else
-                iLenInPixel = (int)((decimal)(sizeScreen.Width) * dEnlargeFactorX);
+                iLenInPixel = (int)(sizeScreen.Width * dEnlargeFactorX);
 
             // Vertical lenticules are interlaced as rows: the views are rotated 90°, interlaced,
             // and then rotated back by 270°.
@@ -1886,11 +1885,11 @@ namespace PhotoPop
         }
 
 
-        public static void CorrectPrinterResolution(ref decimal iPrinterResolutionX, ref decimal iPrinterResolutionY)
+        public static void CorrectPrinterResolution(ref decimal dPrinterResolutionX, ref decimal dPrinterResolutionY)
         {
-            if ((iPrinterResolutionX < 0) || (iPrinterResolutionY < 0))
+            if ((dPrinterResolutionX < 0) || (dPrinterResolutionY < 0))
             {
-                iPrinterResolutionX = 600; iPrinterResolutionY = 600;
+                dPrinterResolutionX = DEF_PRINTER_RESOLUTION_X; dPrinterResolutionY = DEF_PRINTER_RESOLUTION_Y;
             }
         }
 
@@ -1912,7 +1911,7 @@ namespace PhotoPop
                     dLenInInches = 160.0m / 100;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)160.0m / 100;
+                        dLenInInches = 160.0m / 100;
                     }
                     else
                     {
@@ -1923,49 +1922,49 @@ namespace PhotoPop
                     dLPI = 64.4m;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)174.5m / 100;
+                        dLenInInches = 174.5m / 100;
                     }
                     else
                     {
-                        dLenInInches = (decimal)271.5m / 100;
+                        dLenInInches = 271.5m / 100;
                     }
                     break;
                 case "325x4":
                     dLPI = 58.40m;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)3109.0m / 1000;
+                        dLenInInches = 3109.0m / 1000;
                     }
                     else
                     {
-                        dLenInInches = (decimal)3818.0m / 1000;
+                        dLenInInches = 3818.0m / 1000;
                     }
                     break;
                 case "4x3":
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)3.0m;
+                        dLenInInches = 3.0m;
                     }
                     else
                     {
                         if (bOrientationVertical)
-                            dLenInInches = (decimal)3.0m;
+                            dLenInInches = 3.0m;
                         else
-                            dLenInInches = (decimal)3818.0m / 1000;
+                            dLenInInches = 3818.0m / 1000;
                     }
                     break;
                 case "4R":
                     dLPI = 64.4m;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)3958.0m / 1000;
+                        dLenInInches = 3958.0m / 1000;
                     }
                     else
                     {
                         if (bOrientationVertical)
-                            dLenInInches = (decimal)3.958m;
+                            dLenInInches = 3.958m;
                         else
-                            dLenInInches = (decimal)5.94m;
+                            dLenInInches = 5.94m;
                     }
                     break;
                 case "4RiPhoneCase":
@@ -1973,11 +1972,11 @@ namespace PhotoPop
                     {
                         if (bHorizontalLines)
                         {
-                            dLenInInches = (decimal)3.958m;
+                            dLenInInches = 3.958m;
                         }
                         else
                         {
-                            dLenInInches = (decimal)5.94m;
+                            dLenInInches = 5.94m;
                         }
                     }
                     break;
@@ -1986,11 +1985,11 @@ namespace PhotoPop
                     dLPI = 64.4m;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)4946.0m / 1000;
+                        dLenInInches = 4946.0m / 1000;
                     }
                     else
                     {
-                        dLenInInches = (decimal)6.946m;
+                        dLenInInches = 6.946m;
                     }
                     break;
                 case "6R":
@@ -2005,22 +2004,22 @@ namespace PhotoPop
                     bHorizontalLines = false;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)6.0m;
+                        dLenInInches = 6.0m;
                     }
                     else
                     {
-                        dLenInInches = (decimal)8.0m;
+                        dLenInInches = 8.0m;
                     }
                     break;
                 case "8R":
                     dLPI = 42.4375m;
                     if (bHorizontalLines)
                     {
-                        dLenInInches = (decimal)8.0m;
+                        dLenInInches = 8.0m;
                     }
                     else
                     {
-                        dLenInInches = (decimal)12.0m;
+                        dLenInInches = 12.0m;
                     }
                     break;
 
@@ -2031,22 +2030,22 @@ namespace PhotoPop
                         bHorizontalLines = !bHorizontalLines;
                         if (bHorizontalLines)
                         {
-                            dLenInInches = (decimal)3490.0m / 1000;
+                            dLenInInches = 3490.0m / 1000;
                         }
                         else
                         {
-                            dLenInInches = (decimal)2110.0m / 1000;
+                            dLenInInches = 2110.0m / 1000;
                         }
                     }
                     else
                     {
                         if (bHorizontalLines)
                         {
-                            dLenInInches = (decimal)2110.0m / 1000;
+                            dLenInInches = 2110.0m / 1000;
                         }
                         else
                         {
-                            dLenInInches = (decimal)3490.0m / 1000;
+                            dLenInInches = 3490.0m / 1000;
                         }
                     }
                     break;
@@ -2154,10 +2153,10 @@ namespace PhotoPop
             ref int iRemainder, ref decimal dLines, ref int iPixelPerLine)
         {
             dLines = dLPI * dLenInInches;
-            iPixelPerLine = (int)(((decimal)iLenInPixel) / dLines);
+            iPixelPerLine = (int)(iLenInPixel / dLines);
             int ret = iPixelPerLine / iImageCnt;
 
-            iRemainder = (int)(((decimal)iLenInPixel) - dLines * iPixelPerLine);
+            iRemainder = (int)(iLenInPixel - dLines * iPixelPerLine);
             return ret;
         }
 
@@ -2166,7 +2165,7 @@ namespace PhotoPop
         /// count, and all views and the target height are rescaled to lines × pixels-per-line, so
         /// that the strips tile exactly.
         /// </summary>
-        private static int PixelPerImageLineFix(decimal iLines, ref int iPixelPerLine, 
+        private static int PixelPerImageLineFix(decimal dLines, ref int iPixelPerLine, 
             ref int iRemainder, ref Bitmap[] bmImages, 
             ref int iHeight, ref int iWidth)
         {
@@ -2176,30 +2175,30 @@ namespace PhotoPop
             {
                 int iDown0 = (int)(Math.Floor((double)(iPixelPerLine / iImageCnt)) * iImageCnt);
                 if (iDown0 > 0) iPixelPerLine = iDown0;
-                int iAdd0 = 0;
+                int iNewHeight = 0;
                 int iThisWidth = 0;
 
                 decimal dHeight = 0;
                 decimal dWidth = 0;
                 decimal dNewHeight = 0;
                 decimal dNewWidth = 0;
-                iAdd0 = (int)(iLines * iPixelPerLine);
+                iNewHeight = (int)(dLines * iPixelPerLine);
 
                 for (int i = 0; i < iImageCnt; i++)
                 {
-                    dWidth = (decimal)(bmImages[i].Width);
-                    dHeight = (decimal)(bmImages[i].Height);
+                    dWidth = bmImages[i].Width;
+                    dHeight = bmImages[i].Height;
 
-                    dNewHeight = (decimal)(iAdd0);
+                    dNewHeight = iNewHeight;
                     iThisWidth = (int)(dNewHeight * dWidth / dHeight);
                     bmImages[i] = ImageResize(bmImages[i], iThisWidth, (int)dNewHeight);
                 }
 
                 dHeight = iHeight;
-                dNewHeight = (decimal)(iAdd0);
-                dNewWidth = iWidth * (decimal)(dNewHeight) / dHeight;
+                dNewHeight = iNewHeight;
+                dNewWidth = iWidth * dNewHeight / dHeight;
 
-                iHeight = (int)(dHeight * (decimal)(dNewHeight) / dHeight);
+                iHeight = (int)(dHeight * dNewHeight / dHeight);
                 iWidth = (int)(dNewWidth);
 
                 iRemainder = 0;
@@ -2429,14 +2428,13 @@ namespace PhotoPop
             }
 
             Bitmap imBmp = new Bitmap(im1a.Width, im1a.Height, PixelFormat.Format32bppArgb);
-            Image im2 = imBmp;
 
             Graphics formGraph2 = Graphics.FromImage(imBmp);
             formGraph2.DrawImage(im1a, 0, 0, im1a.Width, im1a.Height);
 
             formGraph2.Dispose();
             im1a.Dispose();
-            return im2;
+            return imBmp;
         }
 
         public static Size ResizeAccordingToRatio(Size fullSize, Size contentSize)
