@@ -368,7 +368,7 @@ namespace PhotoPop
 			{
 				// Set the world matrix
 				device.Transform.World = 
-					Matrix.Translation((float)vConf.leftShift, (float)vConf.upShift, 0.0f)
+					Matrix.Translation(vConf.leftShift, vConf.upShift, 0.0f)
 					*
 					Matrix.RotationYawPitchRoll((float)Radians(vConf.leftRot), 
 					(float)Radians(vConf.upRot), 0.0f);
@@ -398,8 +398,6 @@ namespace PhotoPop
 				// Draw the mesh.
 				if (DxModel != null && DxModel.GetLength(0)> 0 && DxModel[i].GetLength(0) > 0)
                 {
-                    int iMax;
-                    iMax = DxModel.GetLength(0);
                     // The primitive count is the vertex count divided by three, matching the
                     // layout built in BuildDXModel.
                     device.DrawUserPrimitives(PrimitiveType.TriangleList, DxModel[i].GetLength(0)/3, DxModel[i]);
@@ -414,13 +412,13 @@ namespace PhotoPop
             // The step divides the range into nbPictures-1 gaps so the first and last pictures
             // land on angleFrom and angleTo, e.g. 0 to 90 with 4 pictures gives 0, 30, 60, 90.
             // A single picture is taken at angleFrom.
-            float Angle = (nbPictures > 1) ? (angleTo - angleFrom) / (nbPictures - 1) : 0;
+            float angleStep = (nbPictures > 1) ? (angleTo - angleFrom) / (nbPictures - 1) : 0;
 
-            int OKED = 0;
+            int nbFailed = 0;
             for (int i = 0; i < nbPictures; i++)
             {
                 vConf.upRot = 0.0f;
-                vConf.leftRot = angleFrom + i * Angle;
+                vConf.leftRot = angleFrom + i * angleStep;
                 vConf.bPointOfViewChanged = true;
                 // The frame is rendered and presented synchronously so the back buffer holds this
                 // angle before it is saved.
@@ -445,13 +443,13 @@ namespace PhotoPop
                         backBuffer.Dispose();
 
                }
-                    catch { OKED++; }
+                    catch { nbFailed++; }
                 }
                 else System.Threading.Thread.Sleep(100);
             }
 
-            if (OKED > 0)
-                System.Windows.Forms.MessageBox.Show("Failed to create " + OKED + " bmp files !");
+            if (nbFailed > 0)
+                System.Windows.Forms.MessageBox.Show("Failed to create " + nbFailed + " bmp files !");
 
             // The view is reset to the front once all pictures are written.
             vConf.leftRot = 0.0f;
@@ -479,8 +477,8 @@ namespace PhotoPop
 				int yDragDistance = e.Y - yDragStart;
 				// A drag across the full control width turns the model 180 degrees; vertical drag
 				// also divides by width so both axes use the same scale.
-				vConf.leftRot = leftDragStart - ((float)xDragDistance)*180.0f/((float)this.Width);
-				vConf.upRot = upDragStart - ((float)yDragDistance)*180.0f/((float)this.Width);
+				vConf.leftRot = leftDragStart - xDragDistance*180.0f/this.Width;
+				vConf.upRot = upDragStart - yDragDistance*180.0f/this.Width;
 				vConf.bPointOfViewChanged = true;
 				this.Invalidate();							
 				return;
@@ -571,8 +569,7 @@ namespace PhotoPop
 
         private void RendererControl_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-			// 27 is the Escape character.
-			if (e.KeyChar == 27) // Key Escape ==> Reset to original view
+			if (e.KeyChar == (char)Keys.Escape) // Key Escape ==> Reset to original view
             {
 				vConf.leftRot = 0.0f;
 				vConf.upRot = 0.0f;
