@@ -24,7 +24,7 @@ namespace PhotoPop
 		{
 			InitializeComponent();
 			m_EditBrush = new EditBrush();
-			m_Action = A_fore;
+			m_Action = 0;
 			this.MouseWheel += new MouseEventHandler(editPanel_MouseWheel);
 		}
 
@@ -124,7 +124,7 @@ namespace PhotoPop
 
 		private void editPanel_MouseUp(object sender, MouseEventArgs e)
 		{
-			m_Action = A_fore;
+			m_Action = 0;
 			Cursor.Current = Cursors.Default;
 			DisplayEditBrush();
 		}
@@ -161,7 +161,7 @@ namespace PhotoPop
 			// tab. On tabs 1 and 2 zMagn maps to SIOX coordinates, whatever size the layers have.
 			float zMagn = (float)(tabControl.SelectedIndex == 0 ? imForGray.Width : m_wSiox) / editPanel.Width;
 			int s = m_EditBrush.size,	 ss = (int)(s * zMagn);
-			int sh = m_EditBrush.shape, sssh = sh;
+			int sh = m_EditBrush.shape;
 			int x0 = Math.Min(m_EditBrush.X, e.X), x1 = Math.Max(m_EditBrush.X, e.X);
 			int y0 = Math.Min(m_EditBrush.Y, e.Y), y1 = Math.Max(m_EditBrush.Y, e.Y);
 			int xx0 = (int)(0.5 + x0 * zMagn), xx1 = (int)(0.5 + x1 * zMagn);
@@ -194,11 +194,11 @@ namespace PhotoPop
 						for (int i = 0; i < pt.GetLength(0); i++)
 						{
 							int x = pt[i].X, y = pt[i].Y;
-							Rectangle rrr = new Rectangle(x - ss / 2, y - ss / 2, ss, ss);
-							if (sssh == 0)
-								g.FillRectangle(brush, rrr);
+							Rectangle rStamp = new Rectangle(x - ss / 2, y - ss / 2, ss, ss);
+							if (sh == 0)
+								g.FillRectangle(brush, rStamp);
 							else
-								g.FillEllipse(brush, rrr);
+								g.FillEllipse(brush, rStamp);
 						}
 						g.Dispose();
 
@@ -260,7 +260,7 @@ namespace PhotoPop
 			Rectangle r1 = new Rectangle(0, 0, im.Width, im.Height);
 			int Wmax = editPanel.Width, Hmax = editPanel.Height;
 			Size size = PhotoPop.ResizeAccordingToRatio(new Size(Wmax, Hmax), im.Size);
-			m_DisplayRatio = (double)im.Width / (double)size.Width;
+			m_DisplayRatio = (double)im.Width / size.Width;
 
 			editPanel.Size = size;
 			ForePanel.Size = size;
@@ -428,45 +428,45 @@ namespace PhotoPop
 			
 			// Foreground
 			FgImg = new Bitmap(m_wSiox, m_hSiox, PixelFormat.Format32bppArgb);
-			BitmapData dataM = ((Bitmap)FgImg).LockBits(rect, ImageLockMode.ReadWrite, FgImg.PixelFormat);
+			BitmapData dataFg = ((Bitmap)FgImg).LockBits(rect, ImageLockMode.ReadWrite, FgImg.PixelFormat);
 			
 			// Background
 			BgImg = new Bitmap(m_wSiox, m_hSiox, PixelFormat.Format32bppArgb);
-			BitmapData dataZ = ((Bitmap)BgImg).LockBits(rect, ImageLockMode.ReadWrite, BgImg.PixelFormat);
+			BitmapData dataBg = ((Bitmap)BgImg).LockBits(rect, ImageLockMode.ReadWrite, BgImg.PixelFormat);
 
 			for (int y = 0; y < m_hSiox; y++) // loop one pixel
 				for (int x = 0; x < m_wSiox; x++)
 				{
 					unsafe
 					{
-						byte* pM = (byte*)dataM.Scan0;
-						pM += x * 4 + y * dataM.Stride;
-						byte* pZ = (byte*)dataZ.Scan0;
-						pZ += x * 4 + y * dataZ.Stride;
+						byte* pFg = (byte*)dataFg.Scan0;
+						pFg += x * 4 + y * dataFg.Stride;
+						byte* pBg = (byte*)dataBg.Scan0;
+						pBg += x * 4 + y * dataBg.Stride;
 						int k = x + y * m_wSiox;
 						int pixel = m_PixelMat[k];
 						// Bits 0-7 go back to byte 0, bits 8-15 to byte 1 and bits 16-23 to byte
 						// 2, so every channel returns to the offset it was read from.
 						byte B = (byte)(pixel >> 16), G = (byte)(pixel >> 8), R = (byte)(pixel);
-						*pM = *pZ = R;
-						*(pM + 1) = *(pZ + 1) = G;
-						*(pM + 2) = *(pZ + 2) = B;
+						*pFg = *pBg = R;
+						*(pFg + 1) = *(pBg + 1) = G;
+						*(pFg + 2) = *(pBg + 2) = B;
 						// Each pixel is opaque in exactly one of the two layers, so the layers
 						// never overlap.
 						if (m_Splitter.crmc[k] > 0.5)
 						{
-							*(pM + 3) = (byte)255;
-							*(pZ + 3) = 0;
+							*(pFg + 3) = 255;
+							*(pBg + 3) = 0;
 						}
 						else
 						{
-							*(pM + 3) = (byte)0;
-							*(pZ + 3) = (byte)255;
+							*(pFg + 3) = 0;
+							*(pBg + 3) = 255;
 						}
 					}
 				}
-			((Bitmap)FgImg).UnlockBits(dataM);
-			((Bitmap)BgImg).UnlockBits(dataZ);
+			((Bitmap)FgImg).UnlockBits(dataFg);
+			((Bitmap)BgImg).UnlockBits(dataBg);
 		}
 
 		private void ConfMatStats()
@@ -523,7 +523,7 @@ namespace PhotoPop
 		{
 			m_PanelHover = null;
 			Cursor.Current = Cursors.Default;
-			m_Action = A_fore;
+			m_Action = 0;
 			DisplayEditBrush();
 		}
 
