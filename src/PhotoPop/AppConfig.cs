@@ -164,24 +164,24 @@ namespace PhotoPop {
             SetXmlParam("ANIMATION", "XTo",       Animation_XTo);
 
             SetXmlParam("BACKDROP", "Mode",       (double)Backdrop_Mode);
-            SetXmlParam("BACKDROP", "ColorR",     (double)Backdrop_Color.R);
-            SetXmlParam("BACKDROP", "ColorG",     (double)Backdrop_Color.G);
-            SetXmlParam("BACKDROP", "ColorB",     (double)Backdrop_Color.B);
+            SetXmlParam("BACKDROP", "ColorR",     Backdrop_Color.R);
+            SetXmlParam("BACKDROP", "ColorG",     Backdrop_Color.G);
+            SetXmlParam("BACKDROP", "ColorB",     Backdrop_Color.B);
             SetXmlParam("BACKDROP", "File",        Backdrop_File);
             SetXmlParam("BACKDROP", "Dim",         Backdrop_Dim);
 
-            SetXmlParam("SCENE", "Bevel",     (double)Scene_Bevel);
+            SetXmlParam("SCENE", "Bevel",     Scene_Bevel);
             SetXmlParam("SCENE", "BackdropDepth", Scene_BdDepth);
-            SetXmlParam("SCENE", "CameraDistance",(double)Scene_CameraDistance);
+            SetXmlParam("SCENE", "CameraDistance",Scene_CameraDistance);
             SetXmlParam("SCENE", "CameraAngle",   Scene_CameraAngle);
             SetXmlParam("SCENE", "WmFrame",       Scene_WmFrame);
 
-            SetXmlParam("OUTPUT", "NbViews",      (double)Output_NbViews);
+            SetXmlParam("OUTPUT", "NbViews",      Output_NbViews);
             SetXmlParam("OUTPUT", "FileFormat",   Output_FileFormat);
             SetXmlParam("OUTPUT", "UnlimitedSweetSpot", Output_UnlimitedSweetSpot);
             SetXmlParam("OUTPUT", "AviExport",    Output_AviExport);
             SetXmlParam("OUTPUT", "SameSize",     Output_SameSize);
-            SetXmlParam("OUTPUT", "Size",     (double)Output_Size);
+            SetXmlParam("OUTPUT", "Size",     Output_Size);
             SetXmlParam("OUTPUT", "Folder",       Output_Folder);
 
             // Only attributes present in the loaded document are updated; missing ones stay
@@ -190,41 +190,41 @@ namespace PhotoPop {
         }
 
         // Set an xml parameter with double value.
-        public void SetXmlParam(string S1, string S2, double dVal) {
-            SetXmlParamGeneric(S1, S2, "d", dVal, "");
+        public void SetXmlParam(string sElement, string sAttribute, double dVal) {
+            SetXmlParamGeneric(sElement, sAttribute, "d", dVal, "");
             }
 
         // Set an xml parameter with string value.
-        public void SetXmlParam(string S1, string S2, string sVal) {
-            SetXmlParamGeneric(S1, S2, "s", 0, sVal);
+        public void SetXmlParam(string sElement, string sAttribute, string sVal) {
+            SetXmlParamGeneric(sElement, sAttribute, "s", 0, sVal);
         }
 
         // Set an xml parameter with bool value.
-        public void SetXmlParam(string S1, string S2, bool bVal) {
-            SetXmlParamGeneric(S1, S2, "s", 0, Convert.ToString(bVal));
+        public void SetXmlParam(string sElement, string sAttribute, bool bVal) {
+            SetXmlParamGeneric(sElement, sAttribute, "s", 0, Convert.ToString(bVal));
         }
 
         // Return an xml parameter with double value.
-        public double GetXmlParam_d(string S1, string S2) {
+        public double GetXmlParam_d(string sElement, string sAttribute) {
             string junk = "";
             double res = 0;
-            GetXmlParamGeneric(S1, S2, "d",  ref res, ref junk);
+            GetXmlParamGeneric(sElement, sAttribute, "d",  ref res, ref junk);
             return res;
         }
 
         // Return an xml parameter with string value.
-        public string GetXmlParam_s(string S1, string S2) {
+        public string GetXmlParam_s(string sElement, string sAttribute) {
             double junk = 0;
             string res = "";
-            GetXmlParamGeneric(S1, S2, "s", ref junk, ref res);
+            GetXmlParamGeneric(sElement, sAttribute, "s", ref junk, ref res);
             return res;
         }
 
         // Return an xml parameter with bool value.
-        public bool GetXmlParam_b(string S1, string S2) {
+        public bool GetXmlParam_b(string sElement, string sAttribute) {
             double junk = 0;
             string s = "false";
-            GetXmlParamGeneric(S1, S2, "s", ref junk, ref s);
+            GetXmlParamGeneric(sElement, sAttribute, "s", ref junk, ref s);
             // If the attribute is missing the default "false" stays, but a present non-boolean
             // value makes Convert.ToBoolean throw here, outside any catch.
             return Convert.ToBoolean(s);
@@ -235,21 +235,21 @@ namespace PhotoPop {
         // XmlNode is supposed to contain only one element.
         // If there are more than one element, code should be modified to handle
         // all configurations.
-        public void SetXmlParamGeneric(string S1, string S2,     // attribute desired
+        public void SetXmlParamGeneric(string sElement, string sAttribute,     // attribute desired
                                         string type,             // type of parameter to set
                                         double dVal, string sVal) {
             // Only the first element with the tag is changed; any failure, such as a missing
             // attribute, leaves the document unchanged with no error.
             try {
                 // target node
-                XmlNodeList nl1 = XmlDoc.GetElementsByTagName(S1);  //S1
+                XmlNodeList nl1 = XmlDoc.GetElementsByTagName(sElement);
                 XmlNode n = nl1[0];
                 
                 // Attributes of this node
                 XmlAttributeCollection attrColl = n.Attributes;
                 
                 // Target attribute
-                XmlNode attr = attrColl.GetNamedItem(S2);
+                XmlNode attr = attrColl.GetNamedItem(sAttribute);
                 
                 // Update value
 
@@ -267,21 +267,21 @@ namespace PhotoPop {
         }
 
         // Retrieve the value of an xml element
-        public void GetXmlParamGeneric(string S1, string S2,  // attribute desired
+        public void GetXmlParamGeneric(string sElement, string sAttribute,  // attribute desired
                                         string type,           // type of parameter to retrieve
                                         ref double dVal, ref string sVal) {
             // On any failure the ref values keep what the caller passed in, which is how the
             // getters supply their defaults.
             try {
                 // Node target
-                XmlNodeList nl1 = XmlDoc.GetElementsByTagName(S1);
+                XmlNodeList nl1 = XmlDoc.GetElementsByTagName(sElement);
                 XmlNode n = nl1[0];
 
                 // Attributes of this node
                 XmlAttributeCollection attrColl = n.Attributes;
                 
                 // Target attribute
-                XmlNode attr = attrColl.GetNamedItem(S2);
+                XmlNode attr = attrColl.GetNamedItem(sAttribute);
                                 
                 // Double type
                 if(type == "d") {

@@ -159,7 +159,7 @@ namespace PhotoPop
 			ctrlSameSize.Checked = m_Conf.Output_SameSize;
 			ctrlSmallerSize.Checked = !m_Conf.Output_SameSize;
 			ctrlSize.Enabled = ctrlSmallerSize.Checked;
-			ctrlSize.Value = (decimal)m_Conf.Output_Size;
+			ctrlSize.Value = m_Conf.Output_Size;
             
             string folder = m_Conf.Output_Folder;
 			// An empty folder falls back to a 2D-3D subfolder of My Pictures, shown in the box and
