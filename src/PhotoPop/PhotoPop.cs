@@ -131,7 +131,7 @@ namespace PhotoPop
         int nbPatches;
         double m_zCloser;
 
-        Exception m_e;
+        Exception m_LoadException;
 
         CR.Model TheModel = new CR.Model();
         SettingsForm m_SettingsForm;
@@ -1038,7 +1038,7 @@ namespace PhotoPop
 
             double d = W_ * Conf.Scene_BdDepth / 100.0;
             double offset0 = 0;
-            double newHorizDegr_rad = 0;
+            double newHorizAngle_rad = 0;
 
             distanceCam -= m_zCloser;
             d += m_zCloser;
@@ -1064,7 +1064,7 @@ namespace PhotoPop
 
                 extra_widthCm *= (distanceCam + d) / distanceCam;
 
-                newHorizDegr_rad = 2.0 * Math.Atan(extra_widthCm / offset0);
+                newHorizAngle_rad = 2.0 * Math.Atan(extra_widthCm / offset0);
             }
             else
             {
@@ -1101,31 +1101,31 @@ namespace PhotoPop
 
                 offset0 = d - z2;
 
-                newHorizDegr_rad = 2.0 * Math.Atan(camWide / (-z2));
+                newHorizAngle_rad = 2.0 * Math.Atan(camWide / (-z2));
             }
 
-            // The photo height scaled by (distanceCam + d) / distanceCam so that the backdrop,
-            // pushed back by d, still fills the view vertically.
+            // The photo height in scene units, scaled by (distanceCam + d) / distanceCam so that
+            // the backdrop, pushed back by d, still fills the view vertically.
             double backdropHeight = H_ * (distanceCam + d) / distanceCam;
 
             backdropHeight *= 1.02;              // for margin 
 
             // The backdrop is a curved strip of 12 columns by 2 rows: column 0 and column 11 sit
-            // at the outer half-angle newHorizDegr_rad/2, while columns 1 to 10 spread evenly over
+            // at the outer half-angle newHorizAngle_rad/2, while columns 1 to 10 spread evenly over
             // angle0Rad, the arc that covers the photo width. Vertices 0..11 are the top row and
             // 12..23 the bottom row, which the triangle loop below depends on.
             for (int k = 0; k < 12; k++)
             {
-                double horizAngle_Rad = -(newHorizDegr_rad / 2) + k * newHorizDegr_rad / 11;
+                double horizAngle_Rad = -(newHorizAngle_rad / 2) + k * newHorizAngle_rad / 11;
 
                 double angle0Rad = 2.0 * Math.Atan(W_ / 2.0 / offset0);
 
                 if (k == 0)
-                    horizAngle_Rad = -(newHorizDegr_rad / 2);
+                    horizAngle_Rad = -(newHorizAngle_rad / 2);
                 else if (k < 11)
                     horizAngle_Rad = -(angle0Rad / 2.0) + (k-1) * angle0Rad / 9.0;
                 else
-                    horizAngle_Rad = (newHorizDegr_rad / 2);
+                    horizAngle_Rad = (newHorizAngle_rad / 2);
 
                 double x = offset0 * Math.Sin(horizAngle_Rad);
                 double z1 = offset0 * Math.Cos(horizAngle_Rad);
@@ -2423,7 +2423,7 @@ namespace PhotoPop
             catch (Exception exc)
             {
                 MessageBox.Show("Could not load image from " + fileName, "2D-3Dphoto", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                m_e = exc;
+                m_LoadException = exc;
                 im1a = Image.FromFile(FILE_DIR+"/Def_Backdrop.jpg");
             }
 
