@@ -119,7 +119,6 @@ namespace PhotoPop
 			device.RenderState.CullMode = Cull.CounterClockwise;
 			device.RenderState.Lighting = false;
 			device.RenderState.AlphaBlendEnable = true;
-			device.RenderState.AlphaBlendEnable = true;
 			// With AlphaTestEnable, pixels pass when their alpha is greater than the reference
 			// value 0, so only fully transparent texels are dropped, alongside
 			// SourceAlpha/InvSourceAlpha blending.
@@ -598,7 +597,6 @@ namespace PhotoPop
                 device.RenderState.ZBufferEnable = true;
                 device.RenderState.CullMode = Cull.CounterClockwise;
                 device.RenderState.Lighting = false;
-                device.RenderState.AlphaBlendEnable = true;
                 device.RenderState.AlphaBlendEnable = true;
                 device.RenderState.AlphaFunction = Compare.Greater;
                 device.RenderState.AlphaTestEnable = true;
